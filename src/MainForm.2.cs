@@ -48,10 +48,10 @@ namespace ParticleGenerator
             this.selectedBehavior = null;
             this.particleExecuter = null;
             this.renderer = null;
-            this.particleBitmaps = null;
+            particleBitmaps = null;
             this.buttonClicked = false;
             this.toolType = ToolType.None;
-            this.projectModified = false;
+            projectModified = false;
             this.vectorXSelected = false;
             this.vectorYSelected = false;
             this.vectorZSelected = false;
@@ -96,9 +96,9 @@ namespace ParticleGenerator
         /// </summary>
         private void InitializeMainProject()
         {
-            this.library = new ParticleLibrary();
-            this.library.Name = "(noname)";
-            this.projectModified = false;
+            library = new ParticleLibrary();
+            library.Name = "(noname)";
+            projectModified = false;
             // An empty filename marks a project that has never been saved.
             this.currentLibraryFilename = "";
             this.UpdateMainTitle();
@@ -110,22 +110,22 @@ namespace ParticleGenerator
         /// </summary>
         private void InitializeIcons()
         {
-            this.play_ultraButton.Appearance.Image = this.icons.getBitmap("play");
-            this.pause_ultraButton.Appearance.Image = this.icons.getBitmap("pause");
-            this.stop_ultraButton.Appearance.Image = this.icons.getBitmap("stop");
-            this.refresh_ultraButton.Appearance.Image = this.icons.getBitmap("refresh");
-            this.createFace_ultraButton.Appearance.Image = this.icons.getBitmap("create_polygon");
-            this.createVertex_ultraButton.Appearance.Image = this.icons.getBitmap("create_vertex");
-            this.deleteFace_ultraButton.Appearance.Image = this.icons.getBitmap("delete_polygon");
-            this.deleteVertex_ultraButton.Appearance.Image = this.icons.getBitmap("delete_vertex");
-            this.selectPolygon_ultraButton.Appearance.Image = this.icons.getBitmap("polygon_selection");
-            this.selectVertex_ultraButton.Appearance.Image = this.icons.getBitmap("vertex_selection");
-            this.moveCamera_ultraButton.Appearance.Image = this.icons.getBitmap("move_camera");
-            this.rotateCamera_ultraButton.Appearance.Image = this.icons.getBitmap("rotate_camera");
-            this.zoomCamera_ultraButton.Appearance.Image = this.icons.getBitmap("zoom_camera");
-            this.movePivot_ultraButton.Appearance.Image = this.icons.getBitmap("move_pivot");
-            this.rotateSelectedVertex_ultraButton.Appearance.Image = this.icons.getBitmap("rotate_selected_vertex");
-            this.moveVertex_ultraButton.Appearance.Image = this.icons.getBitmap("move_vertex");
+            this.play_ultraButton.Appearance.Image = icons.getBitmap("play");
+            this.pause_ultraButton.Appearance.Image = icons.getBitmap("pause");
+            this.stop_ultraButton.Appearance.Image = icons.getBitmap("stop");
+            this.refresh_ultraButton.Appearance.Image = icons.getBitmap("refresh");
+            this.createFace_ultraButton.Appearance.Image = icons.getBitmap("create_polygon");
+            this.createVertex_ultraButton.Appearance.Image = icons.getBitmap("create_vertex");
+            this.deleteFace_ultraButton.Appearance.Image = icons.getBitmap("delete_polygon");
+            this.deleteVertex_ultraButton.Appearance.Image = icons.getBitmap("delete_vertex");
+            this.selectPolygon_ultraButton.Appearance.Image = icons.getBitmap("polygon_selection");
+            this.selectVertex_ultraButton.Appearance.Image = icons.getBitmap("vertex_selection");
+            this.moveCamera_ultraButton.Appearance.Image = icons.getBitmap("move_camera");
+            this.rotateCamera_ultraButton.Appearance.Image = icons.getBitmap("rotate_camera");
+            this.zoomCamera_ultraButton.Appearance.Image = icons.getBitmap("zoom_camera");
+            this.movePivot_ultraButton.Appearance.Image = icons.getBitmap("move_pivot");
+            this.rotateSelectedVertex_ultraButton.Appearance.Image = icons.getBitmap("rotate_selected_vertex");
+            this.moveVertex_ultraButton.Appearance.Image = icons.getBitmap("move_vertex");
         }
 
         /// <summary>
@@ -134,27 +134,27 @@ namespace ParticleGenerator
         /// </summary>
         private void InitializeMessages()
         {
-            this.new_ultraButton.Text = this.messages.getMessage("TxtPGESprayForm_NewSet");
-            this.delete_ultraButton.Text = this.messages.getMessage("TxtPGESprayForm_DeleteSet");
-            this.duplicate_ultraButton.Text = this.messages.getMessage("TxtPGESprayForm_DuplicateSet");
-            this.objectName1_ultraLabel.Text = this.messages.getMessage("TxtPGEMainForm_Object");
-            this.objectName2_ultraLabel.Text = this.messages.getMessage("TxtPGEMainForm_Object");
-            this.toolTip1.SetToolTip(this.play_ultraButton, this.messages.getMessage("TooltipPGE_Play"));
-            this.toolTip1.SetToolTip(this.pause_ultraButton, this.messages.getMessage("TooltipPGE_Pause"));
-            this.toolTip1.SetToolTip(this.stop_ultraButton, this.messages.getMessage("TooltipPGE_Stop"));
-            this.toolTip1.SetToolTip(this.refresh_ultraButton, this.messages.getMessage("TooltipPGE_Refresh"));
-            this.toolTip1.SetToolTip(this.selectVertex_ultraButton, this.messages.getMessage("TooltipPGE_SelectVertex"));
-            this.toolTip1.SetToolTip(this.selectPolygon_ultraButton, this.messages.getMessage("TooltipPGE_SelectPolygon"));
-            this.toolTip1.SetToolTip(this.createVertex_ultraButton, this.messages.getMessage("TooltipPGE_CreateVertex"));
-            this.toolTip1.SetToolTip(this.createFace_ultraButton, this.messages.getMessage("TooltipPGE_CreatePolygon"));
-            this.toolTip1.SetToolTip(this.deleteVertex_ultraButton, this.messages.getMessage("TooltipPGE_DeleteVertex"));
-            this.toolTip1.SetToolTip(this.deleteFace_ultraButton, this.messages.getMessage("TooltipPGE_DeletePolygon"));
-            this.toolTip1.SetToolTip(this.moveVertex_ultraButton, this.messages.getMessage("TooltipPGE_MoveVertex"));
-            this.toolTip1.SetToolTip(this.rotateCamera_ultraButton, this.messages.getMessage("TooltipPGE_RotateCamera"));
-            this.toolTip1.SetToolTip(this.moveCamera_ultraButton, this.messages.getMessage("TooltipPGE_MoveCamera"));
-            this.toolTip1.SetToolTip(this.zoomCamera_ultraButton, this.messages.getMessage("TooltipPGE_ZoomCamera"));
-            this.toolTip1.SetToolTip(this.movePivot_ultraButton, this.messages.getMessage("TooltipPGE_MovePivot"));
-            this.toolTip1.SetToolTip(this.rotateSelectedVertex_ultraButton, this.messages.getMessage("TooltipPGE_RotateVertex"));
+            this.new_ultraButton.Text = messages.getMessage("TxtPGESprayForm_NewSet");
+            this.delete_ultraButton.Text = messages.getMessage("TxtPGESprayForm_DeleteSet");
+            this.duplicate_ultraButton.Text = messages.getMessage("TxtPGESprayForm_DuplicateSet");
+            this.objectName1_ultraLabel.Text = messages.getMessage("TxtPGEMainForm_Object");
+            this.objectName2_ultraLabel.Text = messages.getMessage("TxtPGEMainForm_Object");
+            this.toolTip1.SetToolTip(this.play_ultraButton, messages.getMessage("TooltipPGE_Play"));
+            this.toolTip1.SetToolTip(this.pause_ultraButton, messages.getMessage("TooltipPGE_Pause"));
+            this.toolTip1.SetToolTip(this.stop_ultraButton, messages.getMessage("TooltipPGE_Stop"));
+            this.toolTip1.SetToolTip(this.refresh_ultraButton, messages.getMessage("TooltipPGE_Refresh"));
+            this.toolTip1.SetToolTip(this.selectVertex_ultraButton, messages.getMessage("TooltipPGE_SelectVertex"));
+            this.toolTip1.SetToolTip(this.selectPolygon_ultraButton, messages.getMessage("TooltipPGE_SelectPolygon"));
+            this.toolTip1.SetToolTip(this.createVertex_ultraButton, messages.getMessage("TooltipPGE_CreateVertex"));
+            this.toolTip1.SetToolTip(this.createFace_ultraButton, messages.getMessage("TooltipPGE_CreatePolygon"));
+            this.toolTip1.SetToolTip(this.deleteVertex_ultraButton, messages.getMessage("TooltipPGE_DeleteVertex"));
+            this.toolTip1.SetToolTip(this.deleteFace_ultraButton, messages.getMessage("TooltipPGE_DeletePolygon"));
+            this.toolTip1.SetToolTip(this.moveVertex_ultraButton, messages.getMessage("TooltipPGE_MoveVertex"));
+            this.toolTip1.SetToolTip(this.rotateCamera_ultraButton, messages.getMessage("TooltipPGE_RotateCamera"));
+            this.toolTip1.SetToolTip(this.moveCamera_ultraButton, messages.getMessage("TooltipPGE_MoveCamera"));
+            this.toolTip1.SetToolTip(this.zoomCamera_ultraButton, messages.getMessage("TooltipPGE_ZoomCamera"));
+            this.toolTip1.SetToolTip(this.movePivot_ultraButton, messages.getMessage("TooltipPGE_MovePivot"));
+            this.toolTip1.SetToolTip(this.rotateSelectedVertex_ultraButton, messages.getMessage("TooltipPGE_RotateVertex"));
         }
 
         /// <summary>
@@ -180,37 +180,37 @@ namespace ParticleGenerator
                 }
             }
             this.testingParameters_vsdPropertyGrid.ClearCategories();
-            category = this.testingParameters_vsdPropertyGrid.AddCategory(this.messages.getMessage("TxtPGEMainForm_StandardParameters"), "", "");
+            category = this.testingParameters_vsdPropertyGrid.AddCategory(messages.getMessage("TxtPGEMainForm_StandardParameters"), "", "");
             // Standard parameters are given their default values in order: height 100, tail length
             // 50, and duration 0x7d0, which is 2000.
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Height"), "", "", VSDComponents.VSDPropertyGridItemType.Integer);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Height"), "", "", VSDComponents.VSDPropertyGridItemType.VPG_Integer);
             ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 100;
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_TailLength"), "", "", VSDComponents.VSDPropertyGridItemType.Integer);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_TailLength"), "", "", VSDComponents.VSDPropertyGridItemType.VPG_Integer);
             ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 50;
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Duration"), "", "", VSDComponents.VSDPropertyGridItemType.Integer);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Duration"), "", "", VSDComponents.VSDPropertyGridItemType.VPG_Integer);
             ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 0x7d0;
-            category = this.testingParameters_vsdPropertyGrid.AddCategory(this.messages.getMessage("TxtPGEMainForm_ColorString"), "", "");
+            category = this.testingParameters_vsdPropertyGrid.AddCategory(messages.getMessage("TxtPGEMainForm_ColorString"), "", "");
             // Only colours 0 to 3 are given an explicit white. Colours 4 to 7 keep whatever
             // default the grid item provides.
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Color") + " 0", "", "", VSDComponents.VSDPropertyGridItemType.Color);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Color") + " 0", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Color);
             ((VSDComponents.VSDPropertyGridItemColor) item).Value = Color.FromArgb(0xff, 0xff, 0xff);
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Color") + " 1", "", "", VSDComponents.VSDPropertyGridItemType.Color);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Color") + " 1", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Color);
             ((VSDComponents.VSDPropertyGridItemColor) item).Value = Color.FromArgb(0xff, 0xff, 0xff);
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Color") + " 2", "", "", VSDComponents.VSDPropertyGridItemType.Color);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Color") + " 2", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Color);
             ((VSDComponents.VSDPropertyGridItemColor) item).Value = Color.FromArgb(0xff, 0xff, 0xff);
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Color") + " 3", "", "", VSDComponents.VSDPropertyGridItemType.Color);
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Color") + " 4", "", "", VSDComponents.VSDPropertyGridItemType.Color);
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Color") + " 5", "", "", VSDComponents.VSDPropertyGridItemType.Color);
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Color") + " 6", "", "", VSDComponents.VSDPropertyGridItemType.Color);
-            item = category.AddItem(this.messages.getMessage("TxtPGEMainForm_Color") + " 7", "", "", VSDComponents.VSDPropertyGridItemType.Color);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Color") + " 3", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Color);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Color") + " 4", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Color);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Color") + " 5", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Color);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Color") + " 6", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Color);
+            item = category.AddItem(messages.getMessage("TxtPGEMainForm_Color") + " 7", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Color);
             category = this.testingParameters_vsdPropertyGrid.AddCategory("Behavior Parameters", "", "");
-            item = category.AddItem("Particle Type", "", "", VSDComponents.VSDPropertyGridItemType.Enum);
-            int particleCount = this.library.ParticleCount;
+            item = category.AddItem("Particle Type", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Enum);
+            int particleCount = library.ParticleCount;
             // Enum entries follow library particle order, so an entry's position equals the
             // particle's library index.
             for (int i = 0; i < particleCount; i++)
             {
-                ((VSDComponents.VSDPropertyGridItemEnum) item).Add(this.library.get_Particle(i).Name, "");
+                ((VSDComponents.VSDPropertyGridItemEnum) item).Add(library.get_Particle(i).Name, "");
             }
             // With no earlier choice, the first particle becomes the default.
             if (this.oldParticleTypeForBehavior == -1)
@@ -226,16 +226,16 @@ namespace ParticleGenerator
             }
             // Activation time and importer rows appear only when a behavior is selected and at
             // least one particle exists. Otherwise the category contains just Particle Type.
-            if ((this.library.ParticleCount > 0) && (this.selectedBehavior != null))
+            if ((library.ParticleCount > 0) && (this.selectedBehavior != null))
             {
-                item = category.AddItem("Activation Time", "", "", VSDComponents.VSDPropertyGridItemType.Integer, false);
+                item = category.AddItem("Activation Time", "", "", VSDComponents.VSDPropertyGridItemType.VPG_Integer, false);
                 ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 0;
                 ArrayList importerStrings = this.selectedBehavior.GetImporterStrings();
                 // One integer row starting at 0 is added for each importer string, labelled with
                 // that string. Duplicate strings produce duplicate labels.
                 for (int j = 0; j < importerStrings.Count; j++)
                 {
-                    item = category.AddItem((string) importerStrings[j], "", "", VSDComponents.VSDPropertyGridItemType.Integer, false);
+                    item = category.AddItem((string) importerStrings[j], "", "", VSDComponents.VSDPropertyGridItemType.VPG_Integer, false);
                     ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 0;
                 }
             }
@@ -320,31 +320,31 @@ namespace ParticleGenerator
             this.library_ultraTree.Nodes.Clear();
             // Group nodes are looked up by these keys below, so the keys must match exactly.
             // Display text comes from localized messages and can change freely.
-            this.library_ultraTree.Nodes.Add("libraryName", this.library.Name);
-            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("sprays", this.messages.getMessage("MnuPGESprays"));
-            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("behaviors", this.messages.getMessage("MnuPGEBehaviors"));
-            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("meshes", this.messages.getMessage("MnuPGEMeshes"));
-            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("appearances", this.messages.getMessage("MnuPGEAppearances"));
-            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("particles", this.messages.getMessage("MnuPGEParticles"));
-            for (int i = 0; i < this.library.SprayCount; i++)
+            this.library_ultraTree.Nodes.Add("libraryName", library.Name);
+            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("sprays", messages.getMessage("MnuPGESprays"));
+            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("behaviors", messages.getMessage("MnuPGEBehaviors"));
+            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("meshes", messages.getMessage("MnuPGEMeshes"));
+            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("appearances", messages.getMessage("MnuPGEAppearances"));
+            this.library_ultraTree.Nodes["libraryName"].Nodes.Add("particles", messages.getMessage("MnuPGEParticles"));
+            for (int i = 0; i < library.SprayCount; i++)
             {
-                this.library_ultraTree.Nodes["libraryName"].Nodes["sprays"].Nodes.Add("spray_" + Convert.ToString(i), this.library.get_Spray(i).Name);
+                this.library_ultraTree.Nodes["libraryName"].Nodes["sprays"].Nodes.Add("spray_" + Convert.ToString(i), library.get_Spray(i).Name);
             }
-            for (int j = 0; j < this.library.BehaviorCount; j++)
+            for (int j = 0; j < library.BehaviorCount; j++)
             {
-                this.library_ultraTree.Nodes["libraryName"].Nodes["behaviors"].Nodes.Add("behavior_" + Convert.ToString(j), this.library.get_Behavior(j).Name);
+                this.library_ultraTree.Nodes["libraryName"].Nodes["behaviors"].Nodes.Add("behavior_" + Convert.ToString(j), library.get_Behavior(j).Name);
             }
-            for (int k = 0; k < this.library.PolygonContainerCount; k++)
+            for (int k = 0; k < library.PolygonContainerCount; k++)
             {
-                this.library_ultraTree.Nodes["libraryName"].Nodes["meshes"].Nodes.Add("mesh_" + Convert.ToString(k), this.library.get_PolygonContainer(k).Name);
+                this.library_ultraTree.Nodes["libraryName"].Nodes["meshes"].Nodes.Add("mesh_" + Convert.ToString(k), library.get_PolygonContainer(k).Name);
             }
-            for (int m = 0; m < this.library.AppearanceContainerCount; m++)
+            for (int m = 0; m < library.AppearanceContainerCount; m++)
             {
-                this.library_ultraTree.Nodes["libraryName"].Nodes["appearances"].Nodes.Add("appearance_" + Convert.ToString(m), this.library.get_AppearanceContainer(m).Name);
+                this.library_ultraTree.Nodes["libraryName"].Nodes["appearances"].Nodes.Add("appearance_" + Convert.ToString(m), library.get_AppearanceContainer(m).Name);
             }
-            for (int n = 0; n < this.library.ParticleCount; n++)
+            for (int n = 0; n < library.ParticleCount; n++)
             {
-                this.library_ultraTree.Nodes["libraryName"].Nodes["particles"].Nodes.Add("particle_" + Convert.ToString(n), this.library.get_Particle(n).Name);
+                this.library_ultraTree.Nodes["libraryName"].Nodes["particles"].Nodes.Add("particle_" + Convert.ToString(n), library.get_Particle(n).Name);
             }
         }
 
@@ -356,80 +356,80 @@ namespace ParticleGenerator
         {
             this.myManager = new ToolbarManager(this.ultraToolbarsManager1);
             this.myManager.AddToolbar("MainMenu", true);
-            this.myManager.AddPopupMenu("MainMenu", null, "file_PopupMenu", this.messages.getMessage("MnuPGEFile"), true);
-            this.myManager.AddPopupMenu("MainMenu", null, "edit_PopupMenu", this.messages.getMessage("MnuPGEEdit"), true);
-            this.myManager.AddPopupMenu("MainMenu", null, "window_PopupMenu", this.messages.getMessage("MnuPGEWindow"), true);
-            this.myManager.AddPopupMenu("MainMenu", null, "tools_PopupMenu", this.messages.getMessage("MnuPGETools"), true);
-            this.myManager.AddPopupMenu("MainMenu", null, "layout_PopupMenu", this.messages.getMessage("MnuPGELayout"), true);
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "edit_PopupMenu" }, "undo_MenuVoice", this.messages.getMessage("MnuPGEUndo"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "edit_PopupMenu" }, "redo_MenuVoice", this.messages.getMessage("MnuPGERedo"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "newProject_MenuVoice", this.messages.getMessage("MnuPGENewProject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "openProject_MenuVoice", this.messages.getMessage("MnuPGEOpenProject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "saveProject_MenuVoice", this.messages.getMessage("MnuPGESaveProject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "saveProjectAs_MenuVoice", this.messages.getMessage("MnuPGESaveProjectAs"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "closeProject_MenuVoice", this.messages.getMessage("MnuPGECloseProject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "projectProperties_MenuVoice", this.messages.getMessage("MnuPGEProjectProperties"));
+            this.myManager.AddPopupMenu("MainMenu", null, "file_PopupMenu", messages.getMessage("MnuPGEFile"), true);
+            this.myManager.AddPopupMenu("MainMenu", null, "edit_PopupMenu", messages.getMessage("MnuPGEEdit"), true);
+            this.myManager.AddPopupMenu("MainMenu", null, "window_PopupMenu", messages.getMessage("MnuPGEWindow"), true);
+            this.myManager.AddPopupMenu("MainMenu", null, "tools_PopupMenu", messages.getMessage("MnuPGETools"), true);
+            this.myManager.AddPopupMenu("MainMenu", null, "layout_PopupMenu", messages.getMessage("MnuPGELayout"), true);
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "edit_PopupMenu" }, "undo_MenuVoice", messages.getMessage("MnuPGEUndo"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "edit_PopupMenu" }, "redo_MenuVoice", messages.getMessage("MnuPGERedo"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "newProject_MenuVoice", messages.getMessage("MnuPGENewProject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "openProject_MenuVoice", messages.getMessage("MnuPGEOpenProject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "saveProject_MenuVoice", messages.getMessage("MnuPGESaveProject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "saveProjectAs_MenuVoice", messages.getMessage("MnuPGESaveProjectAs"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "closeProject_MenuVoice", messages.getMessage("MnuPGECloseProject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "projectProperties_MenuVoice", messages.getMessage("MnuPGEProjectProperties"));
             // The recent-projects entry is an empty popup here. Its items are added separately
             // from the recent file list.
-            this.myManager.AddPopupMenu("MainMenu", new string[] { "file_PopupMenu" }, "recentProjects_MenuVoice", this.messages.getMessage("MnuPGERecentProjects"), false);
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "quit_MenuVoice", this.messages.getMessage("MnuPGEQuit"));
+            this.myManager.AddPopupMenu("MainMenu", new string[] { "file_PopupMenu" }, "recentProjects_MenuVoice", messages.getMessage("MnuPGERecentProjects"), false);
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "file_PopupMenu" }, "quit_MenuVoice", messages.getMessage("MnuPGEQuit"));
             // These are state buttons that start checked, matching panels that are visible at
             // startup.
-            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "libraryPanel_MenuVoice", this.messages.getMessage("MnuPGELibraryPanel"), true);
-            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "previewPanel_MenuVoice", this.messages.getMessage("MnuPGEPreviewPanel"), true);
-            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "setsPanel_MenuVoice", this.messages.getMessage("MnuPGESetsPanel"), true);
-            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "propertiesPanel_MenuVoice", this.messages.getMessage("MnuPGEPropertiesPanel"), true);
-            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "testingParametersPanel_MenuVoice", this.messages.getMessage("MnuPGETestingParametersPanel"), true);
-            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "sprays_PopupMenu", this.messages.getMessage("MnuPGESprays"), false);
+            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "libraryPanel_MenuVoice", messages.getMessage("MnuPGELibraryPanel"), true);
+            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "previewPanel_MenuVoice", messages.getMessage("MnuPGEPreviewPanel"), true);
+            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "setsPanel_MenuVoice", messages.getMessage("MnuPGESetsPanel"), true);
+            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "propertiesPanel_MenuVoice", messages.getMessage("MnuPGEPropertiesPanel"), true);
+            this.myManager.AddStateButton("MainMenu", new string[] { "window_PopupMenu" }, "testingParametersPanel_MenuVoice", messages.getMessage("MnuPGETestingParametersPanel"), true);
+            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "sprays_PopupMenu", messages.getMessage("MnuPGESprays"), false);
             // Tools submenus reuse the same Add, Delete and Duplicate captions. Only the keys tell
             // them apart.
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "sprays_PopupMenu" }, "addNewSpray_MenuVoice", this.messages.getMessage("MnuPGEAddNewObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "sprays_PopupMenu" }, "deleteSpray_MenuVoice", this.messages.getMessage("MnuPGEDeleteObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "sprays_PopupMenu" }, "duplicateSpray_MenuVoice", this.messages.getMessage("MnuPGEDuplicateObject"));
-            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "behaviors_PopupMenu", this.messages.getMessage("MnuPGEBehaviors"), false);
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "behaviors_PopupMenu" }, "addNewBehavior_MenuVoice", this.messages.getMessage("MnuPGEAddNewObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "behaviors_PopupMenu" }, "deleteBehavior_MenuVoice", this.messages.getMessage("MnuPGEDeleteObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "behaviors_PopupMenu" }, "duplicateBehavior_MenuVoice", this.messages.getMessage("MnuPGEDuplicateObject"));
-            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "meshes_PopupMenu", this.messages.getMessage("MnuPGEMeshes"), false);
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "meshes_PopupMenu" }, "addNewMesh_MenuVoice", this.messages.getMessage("MnuPGEAddNewObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "meshes_PopupMenu" }, "deleteMesh_MenuVoice", this.messages.getMessage("MnuPGEDeleteObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "meshes_PopupMenu" }, "duplicateMesh_MenuVoice", this.messages.getMessage("MnuPGEDuplicateObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "meshes_PopupMenu" }, "import3DS_MenuVoice", this.messages.getMessage("MnuPGEImport3DS"));
-            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "appearances_PopupMenu", this.messages.getMessage("MnuPGEAppearances"), false);
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "appearances_PopupMenu" }, "addNewAppearance_MenuVoice", this.messages.getMessage("MnuPGEAddNewObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "appearances_PopupMenu" }, "deleteAppearance_MenuVoice", this.messages.getMessage("MnuPGEDeleteObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "appearances_PopupMenu" }, "duplicateAppearance_MenuVoice", this.messages.getMessage("MnuPGEDuplicateObject"));
-            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "particles_PopupMenu", this.messages.getMessage("MnuPGEParticles"), false);
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "particles_PopupMenu" }, "addNewParticle_MenuVoice", this.messages.getMessage("MnuPGEAddNewObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "particles_PopupMenu" }, "deleteParticle_MenuVoice", this.messages.getMessage("MnuPGEDeleteObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "particles_PopupMenu" }, "duplicateParticle_MenuVoice", this.messages.getMessage("MnuPGEDuplicateObject"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu" }, "particleBitmap_PopupMenu", this.messages.getMessage("MnuPGEParticleBitmap"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu" }, "createStandardBehaviors_PopupMenu", this.messages.getMessage("MnuPGECreateStandardBehaviors"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "layout_PopupMenu" }, "openLayout_MenuVoice", this.messages.getMessage("MnuPGEOpenLayout"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "layout_PopupMenu" }, "saveLayout_MenuVoice", this.messages.getMessage("MnuPGESaveLayout"));
-            this.myManager.AddMenuVoice("MainMenu", new string[] { "layout_PopupMenu" }, "saveLayoutAsDefault_MenuVoice", this.messages.getMessage("MnuPGESaveLayoutAsDefault"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "sprays_PopupMenu" }, "addNewSpray_MenuVoice", messages.getMessage("MnuPGEAddNewObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "sprays_PopupMenu" }, "deleteSpray_MenuVoice", messages.getMessage("MnuPGEDeleteObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "sprays_PopupMenu" }, "duplicateSpray_MenuVoice", messages.getMessage("MnuPGEDuplicateObject"));
+            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "behaviors_PopupMenu", messages.getMessage("MnuPGEBehaviors"), false);
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "behaviors_PopupMenu" }, "addNewBehavior_MenuVoice", messages.getMessage("MnuPGEAddNewObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "behaviors_PopupMenu" }, "deleteBehavior_MenuVoice", messages.getMessage("MnuPGEDeleteObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "behaviors_PopupMenu" }, "duplicateBehavior_MenuVoice", messages.getMessage("MnuPGEDuplicateObject"));
+            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "meshes_PopupMenu", messages.getMessage("MnuPGEMeshes"), false);
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "meshes_PopupMenu" }, "addNewMesh_MenuVoice", messages.getMessage("MnuPGEAddNewObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "meshes_PopupMenu" }, "deleteMesh_MenuVoice", messages.getMessage("MnuPGEDeleteObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "meshes_PopupMenu" }, "duplicateMesh_MenuVoice", messages.getMessage("MnuPGEDuplicateObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "meshes_PopupMenu" }, "import3DS_MenuVoice", messages.getMessage("MnuPGEImport3DS"));
+            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "appearances_PopupMenu", messages.getMessage("MnuPGEAppearances"), false);
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "appearances_PopupMenu" }, "addNewAppearance_MenuVoice", messages.getMessage("MnuPGEAddNewObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "appearances_PopupMenu" }, "deleteAppearance_MenuVoice", messages.getMessage("MnuPGEDeleteObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "appearances_PopupMenu" }, "duplicateAppearance_MenuVoice", messages.getMessage("MnuPGEDuplicateObject"));
+            this.myManager.AddPopupMenu("MainMenu", new string[] { "tools_PopupMenu" }, "particles_PopupMenu", messages.getMessage("MnuPGEParticles"), false);
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "particles_PopupMenu" }, "addNewParticle_MenuVoice", messages.getMessage("MnuPGEAddNewObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "particles_PopupMenu" }, "deleteParticle_MenuVoice", messages.getMessage("MnuPGEDeleteObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu", "particles_PopupMenu" }, "duplicateParticle_MenuVoice", messages.getMessage("MnuPGEDuplicateObject"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu" }, "particleBitmap_PopupMenu", messages.getMessage("MnuPGEParticleBitmap"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "tools_PopupMenu" }, "createStandardBehaviors_PopupMenu", messages.getMessage("MnuPGECreateStandardBehaviors"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "layout_PopupMenu" }, "openLayout_MenuVoice", messages.getMessage("MnuPGEOpenLayout"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "layout_PopupMenu" }, "saveLayout_MenuVoice", messages.getMessage("MnuPGESaveLayout"));
+            this.myManager.AddMenuVoice("MainMenu", new string[] { "layout_PopupMenu" }, "saveLayoutAsDefault_MenuVoice", messages.getMessage("MnuPGESaveLayoutAsDefault"));
             // Context-menu items are plain menu items, so their text is set directly rather than
             // through the toolbar manager.
-            this.addCue_menuItem.Text = this.messages.getMessage("TxtPGEPopupMenu_AddCue");
-            this.deleteCues_menuItem.Text = this.messages.getMessage("TxtPGEPopupMenu_DeleteCues");
-            this.addModifier_menuItem.Text = this.messages.getMessage("TxtPGEPopupMenu_Add");
-            this.deleteModifier_menuItem.Text = this.messages.getMessage("TxtPGEPopupMenu_Delete");
-            this.addColorModifier_menuItem.Text = this.messages.getMessage("TxtPGEColorModifier_Caption");
-            this.addColorIndexModifier_menuItem.Text = this.messages.getMessage("TxtPGEColorIndexModifier_Caption");
-            this.addSizeModifier_menuItem.Text = this.messages.getMessage("TxtPGESizeModifier_Caption");
-            this.addGravityModifier_menuItem.Text = this.messages.getMessage("TxtPGEGravityModifier_Caption");
-            this.addSprayModifier_menuItem.Text = this.messages.getMessage("TxtPGESprayModifier_Caption");
-            this.addMovementModifier_menuItem.Text = this.messages.getMessage("TxtPGEMovementModifier_Caption");
-            this.addCueTimeModifier_menuItem.Text = this.messages.getMessage("TxtPGECueTimeModifier_Caption");
-            this.addVectorBaseModifier_menuItem.Text = this.messages.getMessage("TxtPGEVectorBaseModifier_Caption");
-            this.deleteColorModifier_menuItem.Text = this.messages.getMessage("TxtPGEColorModifier_Caption");
-            this.deleteColorIndexModifier_menuItem.Text = this.messages.getMessage("TxtPGEColorIndexModifier_Caption");
-            this.deleteSizeModifier_menuItem.Text = this.messages.getMessage("TxtPGESizeModifier_Caption");
-            this.deleteGravityModifier_menuItem.Text = this.messages.getMessage("TxtPGEGravityModifier_Caption");
-            this.deleteSprayModifier_menuItem.Text = this.messages.getMessage("TxtPGESprayModifier_Caption");
-            this.deleteMovementModifier_menuItem.Text = this.messages.getMessage("TxtPGEMovementModifier_Caption");
-            this.deleteCueTimeModifier_menuItem.Text = this.messages.getMessage("TxtPGECueTimeModifier_Caption");
-            this.deleteVectorBaseModifier_menuItem.Text = this.messages.getMessage("TxtPGEVectorBaseModifier_Caption");
+            this.addCue_menuItem.Text = messages.getMessage("TxtPGEPopupMenu_AddCue");
+            this.deleteCues_menuItem.Text = messages.getMessage("TxtPGEPopupMenu_DeleteCues");
+            this.addModifier_menuItem.Text = messages.getMessage("TxtPGEPopupMenu_Add");
+            this.deleteModifier_menuItem.Text = messages.getMessage("TxtPGEPopupMenu_Delete");
+            this.addColorModifier_menuItem.Text = messages.getMessage("TxtPGEColorModifier_Caption");
+            this.addColorIndexModifier_menuItem.Text = messages.getMessage("TxtPGEColorIndexModifier_Caption");
+            this.addSizeModifier_menuItem.Text = messages.getMessage("TxtPGESizeModifier_Caption");
+            this.addGravityModifier_menuItem.Text = messages.getMessage("TxtPGEGravityModifier_Caption");
+            this.addSprayModifier_menuItem.Text = messages.getMessage("TxtPGESprayModifier_Caption");
+            this.addMovementModifier_menuItem.Text = messages.getMessage("TxtPGEMovementModifier_Caption");
+            this.addCueTimeModifier_menuItem.Text = messages.getMessage("TxtPGECueTimeModifier_Caption");
+            this.addVectorBaseModifier_menuItem.Text = messages.getMessage("TxtPGEVectorBaseModifier_Caption");
+            this.deleteColorModifier_menuItem.Text = messages.getMessage("TxtPGEColorModifier_Caption");
+            this.deleteColorIndexModifier_menuItem.Text = messages.getMessage("TxtPGEColorIndexModifier_Caption");
+            this.deleteSizeModifier_menuItem.Text = messages.getMessage("TxtPGESizeModifier_Caption");
+            this.deleteGravityModifier_menuItem.Text = messages.getMessage("TxtPGEGravityModifier_Caption");
+            this.deleteSprayModifier_menuItem.Text = messages.getMessage("TxtPGESprayModifier_Caption");
+            this.deleteMovementModifier_menuItem.Text = messages.getMessage("TxtPGEMovementModifier_Caption");
+            this.deleteCueTimeModifier_menuItem.Text = messages.getMessage("TxtPGECueTimeModifier_Caption");
+            this.deleteVectorBaseModifier_menuItem.Text = messages.getMessage("TxtPGEVectorBaseModifier_Caption");
         }
 
         /// <summary>
@@ -438,11 +438,11 @@ namespace ParticleGenerator
         /// </summary>
         private void InitializeLocalization()
         {
-            this.messages = new Localization.SDLocalization.MsgTexts();
-            this.messages.messageFileName = "ParticleGenerator";
-            this.messages.language("en-us");
-            this.icons = new Localization.SDLocalization.IconSet();
-            this.icons.CurrentIconSet = "ParticleGenerator";
+            messages = new Localization.SDLocalization.MsgTexts();
+            messages.messageFileName = "ParticleGenerator";
+            messages.language("en-us");
+            icons = new Localization.SDLocalization.IconSet();
+            icons.CurrentIconSet = "ParticleGenerator";
         }
     }
 }

@@ -3,8 +3,8 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
-using ZENTARELSupport;
-using ZENTARELSupport.Particles;
+using VSDSupport;
+using VSDSupport.Particles;
 using Localization;
 using System.Drawing.Imaging;
 
@@ -31,19 +31,19 @@ namespace ParticleGenerator
 
             string localAppDataDir = Environment.GetEnvironmentVariable("APPDATA") + "\\ShowDirector";
             string filename = localAppDataDir + "\\PartGen.cfg";
-            if (ZENTARELSupport.General.FileExist(filename)) {
+            if (VSDSupport.General.FileExist(filename)) {
                 reader = new StreamReader(filename);
 
                 // The file format is a count line followed by that many path lines.
                 string line = reader.ReadLine();
-                int filenum = ZENTARELSupport.General.ToInt32(line);
+                int filenum = VSDSupport.General.ToInt32(line);
                 recentFileList.Clear();
                 int nameExists = 0;
                 for (int i = 0; i < filenum; i++) {
                     line = reader.ReadLine();
                     // Paths whose files no longer exist are dropped, so nameExists can be smaller
                     // than filenum, and the list shrinks on the next save.
-                    if (ZENTARELSupport.General.FileExist(line)) {
+                    if (VSDSupport.General.FileExist(line)) {
                         recentFileList.Add(line);
                         nameExists++;
                     }

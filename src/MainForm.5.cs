@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using VSDComponents;
-using VSDSupport.HelperForms;
 using VSDSupport.Particles;
 
 namespace ParticleGenerator

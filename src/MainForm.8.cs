@@ -4,10 +4,8 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinToolbars;
 using VSDComponents;
 using Infragistics.Win.UltraWinDock;
-using VSDSupport.Particles.Actions;
 using VSDSupport.Particles;
 using Localization;
-using Infragistics.Win.UltraWinTree.Localization;
 using Infragistics.Win.UltraWinEditors;
 
 namespace ParticleGenerator
