@@ -321,6 +321,26 @@ namespace ParticleGenerator
 
         private void CreateStandardBehaviors()
         {
+            // Rise: the movement modifier (slot 5) in increment mode moves the particles up.
+            BehaviorCue cue = new BehaviorCue();
+            cue.Modifiers[5].mode = 2;
+            cue.Modifiers[5].WriteFloat(4, 1.0f);
+            library.CreateBehavior(CheckForExistingObject("Rise", "behavior")).Cues.Add(cue);
+            // Fall: the gravity modifier (slot 3) as a direct value.
+            cue = new BehaviorCue();
+            cue.Modifiers[3].mode = Modifier.ModeEnum.Static;
+            cue.Modifiers[3].WriteInteger(0, 10);
+            library.CreateBehavior(CheckForExistingObject("Fall", "behavior")).Cues.Add(cue);
+            // Fade: the advanced movement modifier's fade (slot 8, offset 4).
+            cue = new BehaviorCue();
+            cue.Modifiers[8].mode = Modifier.ModeEnum.Static;
+            cue.Modifiers[8].WriteInteger(4, 100);
+            library.CreateBehavior(CheckForExistingObject("Fade", "behavior")).Cues.Add(cue);
+
+            bool[] nodesExpanded = SaveLibraryTreeNodesState();
+            RefreshLibraryTree();
+            RestoreLibraryTreeNodesState(nodesExpanded);
+            projectModified = true;
         }
 
         /// <summary>
