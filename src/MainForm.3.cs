@@ -292,6 +292,8 @@ namespace ParticleGenerator
             // Each non-null selection is replaced in turn. The object is removed under its current
             // name and the restored one is added. obj is cast to the type of that selection.
             if (obj != null) {
+                // The replaced object takes obj's place in the list, so that redo (or undo) can bring it back.
+                operationList[operationList.IndexOf(obj)] = (object)selectedSpray ?? (object)selectedAppearanceContainer ?? (object)selectedParticle ?? selectedPolygonContainer;
                 if ((object)selectedSpray != null) {
                     library.DeleteSpray(selectedSpray.Name);
                     selectedSpray = (Spray)obj;
@@ -316,6 +318,10 @@ namespace ParticleGenerator
                     library.AddPolygonContainer(selectedPolygonContainer);
                     ShowSelectedPolygonContainerProperties();
                 }
+                // The restored object is added last: the tree's keys follow the library's order again.
+                bool[] nodesExpanded = SaveLibraryTreeNodesState();
+                RefreshLibraryTree();
+                RestoreLibraryTreeNodesState(nodesExpanded);
             }
         }
 
