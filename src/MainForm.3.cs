@@ -141,6 +141,7 @@ namespace ParticleGenerator
 
             if (saveFileDialog1.ShowDialog() == DialogResult.OK) {
                 library.Save(saveFileDialog1.FileName);
+                MainForm.projectModified = false;
                 this.currentLibraryFilename = saveFileDialog1.FileName;
                 UpdateMainTitle();
 
@@ -595,6 +596,7 @@ namespace ParticleGenerator
                 if (frmNew.ModifyProject()) {
                     library.Name = frmNew.name_ultraTextEditor.Text;
                     library.Description = frmNew.description_ultraTextEditor.Text;
+                    MainForm.projectModified = true;
                     RefreshLibraryTree();
                 }
             } else if (e.Tool.Key == "openLayout_MenuVoice") {
@@ -647,6 +649,7 @@ namespace ParticleGenerator
                 RefreshLibraryTree();
 
                 ClearOperationList();
+                MainForm.particleBitmaps = null;
                 InitializeTestingParameters();
                 ResetBehaviorsTimeline();
             } else if (e.Tool.Key == "addNewSpray_MenuVoice" ||
