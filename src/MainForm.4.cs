@@ -358,6 +358,18 @@ namespace ParticleGenerator
 			{
 				nodeEdited_key = ((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key;
 
+				// As with the Delete menu item, category nodes and the root cannot be deleted.
+				if (!nodeEdited_key.StartsWith("spray_") &&
+					!nodeEdited_key.StartsWith("behavior_") &&
+					!nodeEdited_key.StartsWith("mesh_") &&
+					!nodeEdited_key.StartsWith("appearance_") &&
+					!nodeEdited_key.StartsWith("particle_"))
+				{
+					e.Cancel = true;
+
+					return;
+				}
+
 				// The tree's own prompt is suppressed so the confirmation uses the localized
 				// message box instead.
 				e.DisplayPromptMsg = false;
@@ -415,6 +427,11 @@ namespace ParticleGenerator
 					library.DeleteParticle(General.ToInt32(nodeEdited_key.Substring(9)));
 					projectModified = true;
 				}
+
+				// The remaining nodes' keys still hold the old indexes, so the tree is rebuilt.
+				bool [] currentState = SaveLibraryTreeNodesState();
+				RefreshLibraryTree();
+				RestoreLibraryTreeNodesState(currentState);
 			}
 		}
 		#endregion //Edit

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -71,8 +73,58 @@ namespace ParticleGenerator.Tests
             Application.DoEvents();
         }
 
+        /// <summary>
+        /// Answers the modal dialogs that the program opens next, one answer each in turn, as a user
+        /// would; a dialog left over is cancelled, so a broken job fails instead of hanging.
+        /// </summary>
+        public void Answer(params Action<Form>[] answers)
+        {
+            foreach (Action<Form> answer in answers)
+                this.answers.Enqueue(answer);
+            if (dialogTimer != null)
+                return;
+            Form last = null;
+            dialogTimer = new Timer();
+            dialogTimer.Interval = 50;
+            dialogTimer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && f != last);
+                if (dialog != null)
+                {
+                    last = dialog;
+                    if (this.answers.Count > 0)
+                        this.answers.Dequeue()(dialog);
+                    else
+                        Click(dialog, "Cancel");
+                }
+            };
+            dialogTimer.Start();
+        }
+        readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
+        Timer dialogTimer;
+
+        public static void Click(Control dialog, string text)
+        {
+            foreach (Control c in dialog.Controls)
+            {
+                if (c is Button && c.Text == text)
+                    ((Button)c).PerformClick();
+                else
+                    Click(c, text);
+            }
+        }
+
+        /// <summary>Types a file name into a file dialog and confirms it.</summary>
+        public static void FileName(Form dialog, string path)
+        {
+            dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            Click(dialog, dialog.Text == "Save As" ? "Save" : "Open");
+        }
+
         public void Dispose()
         {
+            if (dialogTimer != null)
+                dialogTimer.Dispose();
             MainForm.projectModified = false;
             Form.Close();
             Form.Dispose();

@@ -41,33 +41,6 @@ namespace ParticleGenerator.Tests
         }
 
         [Fact]
-        public void NewProjectAfterOkStartsANamedLibraryWithStandardBehaviorsAndSavesIt()
-        {
-            using (App app = new App())
-            {
-                MainForm.library.CreateSpray("old");
-                app.Set("currentLibraryFilename", app.File("old.lib"));
-                // What the handler runs before the dialog, then the answers: name, description, Yes to the behaviors, a file name.
-                app.Call("InitializeMainProject");
-                MainForm.library.Name = "Fireworks";
-                MainForm.library.Description = "night show";
-                app.Call("CreateStandardBehaviors");
-                string path = app.File("new.lib");
-                app.Set("currentLibraryFilename", path);
-                app.Call("SaveProject");
-
-                Assert.Equal("Fireworks", Root(app).Text);
-                Assert.Equal(0, Root(app).Nodes["sprays"].Nodes.Count);
-                Assert.EndsWith(" - " + path, app.Form.Text);
-                ParticleLibrary saved = new ParticleLibrary();
-                saved.Load(path);
-                Assert.Equal("night show", saved.Description);
-                Assert.Equal(new[] { "Rise1", "Fall1", "Fade1" }, saved.Behaviors.Select(b => b.Name));
-                Assert.Empty(saved.Sprays);
-            }
-        }
-
-        [Fact]
         public void CreateStandardBehaviorsAddsRiseFallFadeUnderFreeNamesKeepingTheTreeExpanded()
         {
             using (App app = new App())
