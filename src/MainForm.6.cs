@@ -127,7 +127,9 @@ namespace ParticleGenerator
                         //Validating the Particle Type property to avoid crashing
                         VSDPropertyGridItemEnum particleType_item = (VSDPropertyGridItemEnum)pc.GetItem("Particle Type");
                         // Particle Type is an index into the library. Out-of-range values skip
-                        // setup and leave the previous preview running.
+                        // setup and leave the previous particle preview running. The path view's
+                        // renderer is dropped either way: this mode never draws with it.
+                        renderer = null;
                         if ((particleType_item.SelectedIndex >= 0) && (particleType_item.SelectedIndex < library.ParticleCount))
                         {
                             //Activation time on the rendered test
@@ -154,9 +156,8 @@ namespace ParticleGenerator
                                 importers[i] = ((VSDPropertyGridItemInteger)property_item).Value;
                             }
 
-                            // Switching to executer rendering, so the renderer is released and the
-                            // timer is held off until the executer is fully initialised.
-                            renderer = null;
+                            // Switching to executer rendering, so the timer is held off until the
+                            // executer is fully initialised.
                             preview_timer.Enabled = false;
                             particleExecuter = new ParticleExecuter();
                             // The testing height, tail length and duration are pushed into the new

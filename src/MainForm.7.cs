@@ -470,16 +470,16 @@ namespace ParticleGenerator
 				return;
 
 			// Zoom applies only to the particle executer view. When a behavior is selected, the
-			// wheel does nothing in cue-path mode. particleExecuter is not checked for null here.
+			// wheel does nothing in cue-path mode. One notch (a Delta of 120) moves 20 units.
 			if(selectedSpray != null || selectedParticle != null || selectedAppearanceContainer != null || selectedBehavior != null)
 			{
 				if(selectedBehavior != null)
 				{
 					if(visualizationMode == 1)
-						particleExecuter.MoveCamera(0, 0, e.Delta * 20.0f);
+						particleExecuter.MoveCamera(0, 0, e.Delta / 120.0f * 20.0f);
 				}
 				else
-					particleExecuter.MoveCamera(0, 0, e.Delta * 20.0f);
+					particleExecuter.MoveCamera(0, 0, e.Delta / 120.0f * 20.0f);
 			}
 		}
 

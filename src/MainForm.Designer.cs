@@ -907,6 +907,9 @@ namespace ParticleGenerator
         
         private void refresh_ultraButton_Click(object sender, System.EventArgs e)
         {
+            if (particleExecuter == null)
+                return;
+
 	        if ( selectedSpray != null ||
 	             selectedParticle != null ||
 	             selectedAppearanceContainer != null ||
