@@ -24,8 +24,9 @@ namespace VSDSupport.Particles
 		public List<ParticleAppearanceContainer> AppearanceContainers = new List<ParticleAppearanceContainer>();
 		public List<Particle> Particles = new List<Particle>();
 
+		/// <summary>Blank until a project or the particle bitmap dialog gives it an image.</summary>
 		[XmlIgnore]
-		public Bitmap ParticleBitmap;
+		public Bitmap ParticleBitmap = new Bitmap(32, 32);
 		/// <summary>Tiles across and down the particle bitmap, 1 to 16.</summary>
 		public int TilingU = 1;
 		public int TilingV = 1;

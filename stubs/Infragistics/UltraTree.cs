@@ -129,7 +129,6 @@ namespace Infragistics.Win.UltraWinTree
     {
         public UltraTree()
         {
-            LabelEdit = true;
             HideSelection = false;
         }
 
@@ -161,10 +160,12 @@ namespace Infragistics.Win.UltraWinTree
             CancelableNodeEventArgs args = new CancelableNodeEventArgs((UltraTreeNode)e.Node.Tag);
             BeforeLabelEdit?.Invoke(this, args);
             e.CancelEdit = args.Cancel;
+            LabelEdit = !args.Cancel;
         }
 
         protected override void OnAfterLabelEdit(NodeLabelEditEventArgs e)
         {
+            LabelEdit = false;
             if (e.Label == null)
                 return;
             e.Node.Text = e.Label;
@@ -177,7 +178,11 @@ namespace Infragistics.Win.UltraWinTree
             if (SelectedNode == null)
                 return;
             if (e.KeyCode == Keys.F2)
+            {
+                // Only F2 edits a label, so that a click on the selected node stays a (double) click.
+                LabelEdit = true;
                 SelectedNode.BeginEdit();
+            }
             if (e.KeyCode == Keys.Delete)
             {
                 BeforeNodesDeletedEventArgs args = new BeforeNodesDeletedEventArgs();
