@@ -55,6 +55,28 @@ namespace ParticleGenerator.Tests
         }
 
         [Fact]
+        public void OpenProjectLoadsTheChosenFileAndAddsItToRecentProjects()
+        {
+            using (App app = new App())
+            {
+                string path = app.File("b.lib");
+                ParticleLibrary lib = new ParticleLibrary();
+                lib.Name = "LibB";
+                lib.CreateSpray("jet");
+                lib.Save(path);
+
+                app.Answer(f => App.FileName(f, path));
+                app.Menu("openProject_MenuVoice");
+
+                UltraTreeNode root = app.Get<UltraTree>("library_ultraTree").Nodes["libraryName"];
+                Assert.Equal("LibB", root.Text);
+                Assert.Equal("jet", root.Nodes["sprays"].Nodes[0].Text);
+                Assert.Equal(new[] { "1", path }, File.ReadAllLines(app.File("ShowDirector/PartGen.cfg")));
+                Assert.Equal(path, app.Get<Infragistics.Win.UltraWinToolbars.UltraToolbarsManager>("ultraToolbarsManager1").Tools["recentFile_1"].SharedProps.Caption);
+            }
+        }
+
+        [Fact]
         public void CloseProjectAsksToSaveAModifiedProject()
         {
             using (App app = new App())

@@ -146,10 +146,10 @@ namespace ParticleGenerator.Tests
 				{
 					menu.MenuItems[0].MenuItems[i].PerformClick();
 					Assert.Equal(1, cue.Modifiers[slots[i]].mode);
-					Assert.NotEqual(0, grid.Controls.Count);
+					Assert.NotEmpty(grid.Controls);
 					menu.MenuItems[1].MenuItems[i].PerformClick();
 					Assert.Equal(0, cue.Modifiers[slots[i]].mode);
-					Assert.Equal(0, grid.Controls.Count);
+					Assert.Empty(grid.Controls);
 				}
 				Item(app, "deleteCues");
 				Assert.Empty(behavior.Cues);
