@@ -331,15 +331,23 @@ namespace ParticleGenerator.Tests
 		}
 
 		[Fact]
-		public void MeshDeleteButtonsWithNothingSelectedAskNothingAndKeepTheMesh()
+		public void MeshDeleteButtonsDeleteTheSelectionAfterAYesAndWithNothingSelectedAskNothing()
 		{
 			using (App app = new App())
 			{
 				PolygonContainer mesh = Square(app);
 				mesh.CreatePolygon();
+				mesh.CreatePolygon().set_VertexID(0, 3);
 				Button(app, "deleteVertex");
 				Button(app, "deleteFace");
-				Assert.Equal(new[] { 4, 1 }, new[] { mesh.GetVertexCount(), mesh.GetPolygonCount() });
+				Assert.Equal(new[] { 4, 2 }, new[] { mesh.GetVertexCount(), mesh.GetPolygonCount() });
+				app.Set("selectedPolygon", new[] { 0 });
+				app.Answer(f => App.Click(f, "Yes"), f => App.Click(f, "Yes"));
+				Button(app, "deleteFace");
+				app.Set("selectedVertex", new[] { 1, 3 });
+				Button(app, "deleteVertex");
+				// The polygon that used vertex 3 goes with it.
+				Assert.Equal(new[] { 2, 0 }, new[] { mesh.GetVertexCount(), mesh.GetPolygonCount() });
 			}
 		}
 
@@ -356,9 +364,17 @@ namespace ParticleGenerator.Tests
 			using (App app = new App())
 			{
 				ParticleLibrary lib = MainForm.library;
-				lib.ParticleBitmap = new Bitmap(64, 32);
+				string png = app.File("p.png");
+				using (Bitmap image = new Bitmap(64, 32))
+				{
+					image.SetPixel(0, 0, Color.FromArgb(200, 100, 50));
+					image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+				}
 				using (ParticleBitmapForm form = new ParticleBitmapForm())
 				{
+					app.Answer(f => App.FileName(f, png));
+					form.GetType().GetMethod("browse_ultraButton_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+					Assert.Equal(Color.FromArgb(124, 124, 124), lib.ParticleBitmap.GetPixel(0, 0));
 					Enter(form, "gridWidth", "4");
 					Enter(form, "gridHeight", "2");
 					PictureBox box = Field<PictureBox>(form, "bitmap_pictureBox");

@@ -102,7 +102,7 @@ namespace ParticleGenerator.Tests
         }
 
         [Fact]
-        public void SpraySetsNewDuplicateRenameSelectAndDeleteNothing()
+        public void SpraySetsNewDuplicateRenameSelectAndDelete()
         {
             using (App app = NewApp())
             {
@@ -121,6 +121,11 @@ namespace ParticleGenerator.Tests
                 Click(app, "delete_ultraButton");
                 Assert.Equal(4, sets.Items.Count);
                 Assert.Null(Row(app, "Color Index"));
+                SelectSet(app, 2);
+                app.Answer(f => App.Click(f, "Yes"));
+                Click(app, "delete_ultraButton");
+                Assert.Equal(new[] { "a", "noname1", "Copy of noname1" }, Array.ConvertAll(Lib.get_Spray("A").NodeList.Nodes.ToArray(), n => n.Name));
+                Assert.Equal(3, sets.Items.Count);
                 Assert.True(MainForm.projectModified);
             }
         }
