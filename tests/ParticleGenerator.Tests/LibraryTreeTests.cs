@@ -112,7 +112,7 @@ namespace ParticleGenerator.Tests
         }
 
         [Fact]
-        public void DeleteKeyAfterYesRemovesTheObjectAndKeepsTheTreeInStep()
+        public void DeleteKeyAndMenuAfterYesRemoveTheObjectAndKeepTheTreeInStep()
         {
             using (App app = new App())
             {
@@ -124,6 +124,11 @@ namespace ParticleGenerator.Tests
                 Select(app, "sprays", "B");
                 DoubleClick(app);
                 Assert.Equal("B", Shown(app, 1));
+                Select(app, "sprays", "C");
+                app.Answer(f => App.Click(f, "Yes"));
+                Click(app, "delete_menuItem");
+                Assert.Equal(new[] { "B" }, Texts(app, "sprays"));
+                Assert.Equal(new[] { "B" }, Lib.Sprays.Select(s => s.Name));
             }
         }
 
@@ -213,15 +218,12 @@ namespace ParticleGenerator.Tests
                 Fill(app);
                 string pgi = app.File("a.pgi");
                 Select(app, "sprays", "A");
-                // Behind the save dialog, as exportItem_Click calls it for a node under "sprays".
-                Lib.ExportItem(pgi, Tree(app).SelectedNodes[0].Text, PARTICLE_LIBRARY_LIST.PARTICLE_LIBRARY_LIST_SPRAY);
+                app.Answer(f => App.FileName(f, pgi));
+                Click(app, "exportItem_menuItem");
                 MainForm.projectModified = false;
                 app.Menu("closeProject_MenuVoice");
-                // Behind the open dialog, as importItem_Click does.
-                Lib.ImportItem(pgi);
-                bool[] state = (bool[])app.Call("SaveLibraryTreeNodesState");
-                app.Call("RefreshLibraryTree");
-                app.Call("RestoreLibraryTreeNodesState", state);
+                app.Answer(f => App.FileName(f, pgi));
+                Click(app, "importItem_menuItem");
                 Assert.Equal(new[] { "A" }, Texts(app, "sprays"));
                 Assert.Equal(new[] { "set0", "set1" }, Lib.get_Spray(0).NodeList.Nodes.Select(n => n.Name));
             }
@@ -260,12 +262,9 @@ namespace ParticleGenerator.Tests
                 byte[] mesh = Chunk(0x4100, Chunk(0x4110, Words(3), xyz.SelectMany(BitConverter.GetBytes).ToArray()), Chunk(0x4120, Words(1, 0, 1, 2, 0)));
                 string path = app.File("tri.3ds");
                 File.WriteAllBytes(path, Chunk(0x4D4D, Chunk(0x3D3D, Chunk(0x4000, new byte[] { 84, 114, 105, 0 }, mesh))));
-                // Behind the open dialog, twice, as Import3DS does.
-                for (int i = 0; i < 2; i++)
-                {
-                    Lib.ImportPolygonContainer(path);
-                    app.Call("RefreshLibraryTree");
-                }
+                app.Answer(f => App.FileName(f, path), f => App.FileName(f, path));
+                Click(app, "import3DS_menuItem");
+                app.Menu("import3DS_MenuVoice");
                 Assert.Equal(new[] { "Tri", "Tri1" }, Texts(app, "meshes"));
                 PolygonContainer tri = Lib.get_PolygonContainer("Tri1");
                 Assert.Equal(0.5f, tri.Vertices.Last().Z);
