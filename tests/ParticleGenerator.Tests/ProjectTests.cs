@@ -170,17 +170,27 @@ namespace ParticleGenerator.Tests
         }
 
         [Fact]
-        public void ProjectPropertiesOfAnUnsavedLibraryDoNothingAndANewNameShowsInTheTree()
+        public void ProjectPropertiesRenameAndDescribeASavedLibraryOnly()
         {
             using (App app = new App())
             {
                 // Without a saved library the entry opens no dialog.
                 app.Menu("projectProperties_MenuVoice");
                 Assert.Equal("(noname)", Root(app).Text);
-                // Behind the dialog's Apply: the new name, then the tree.
-                MainForm.library.Name = "Renamed";
-                app.Call("RefreshLibraryTree");
+                app.Set("currentLibraryFilename", app.File("a.lib"));
+                string shown = null;
+                app.Answer(f =>
+                {
+                    shown = ((NewProjectForm)f).name_ultraTextEditor.Text;
+                    ((NewProjectForm)f).name_ultraTextEditor.Text = "Renamed";
+                    ((NewProjectForm)f).description_ultraTextEditor.Text = "about";
+                    App.Click(f, "Apply");
+                });
+                app.Menu("projectProperties_MenuVoice");
+                Assert.Equal("(noname)", shown);
                 Assert.Equal("Renamed", Root(app).Text);
+                Assert.Equal("about", MainForm.library.Description);
+                Assert.True(MainForm.projectModified);
             }
         }
 
