@@ -2,7 +2,6 @@
 // Each pane is shown by a DockableWindow (caption bar with a close button over the pane's control),
 // placed in a WindowDockingArea panel docked on a side of the form.
 using System;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
@@ -72,24 +71,13 @@ namespace Infragistics.Win.UltraWinDock
         }
     }
 
-    public class DockableControlPanesCollection : Collection<DockableControlPane>
+    public class DockableControlPanesCollection : KeyedList<DockableControlPane>
     {
         readonly UltraDockManager manager;
 
         internal DockableControlPanesCollection(UltraDockManager manager)
         {
             this.manager = manager;
-        }
-
-        public DockableControlPane this[string key]
-        {
-            get
-            {
-                foreach (DockableControlPane pane in this)
-                    if (pane.Key == key)
-                        return pane;
-                return null;
-            }
         }
 
         protected override void InsertItem(int index, DockableControlPane pane)

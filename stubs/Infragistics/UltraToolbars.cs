@@ -1,7 +1,6 @@
 // Working replacement for the Infragistics toolbars manager, written for this program; not the vendor's code.
 // Each tool is a ToolStripMenuItem; the manager's toolbars are MenuStrips shown by an UltraToolbarsDockArea.
 using System;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
@@ -117,7 +116,7 @@ namespace Infragistics.Win.UltraWinToolbars
     /// The manager's collection registers tools (items is null); a toolbar's or popup menu's collection
     /// shows them in its menu. Removing a tool from the manager removes it from every toolbar and menu.
     /// </summary>
-    public class ToolsCollection : Collection<ToolBase>
+    public class ToolsCollection : KeyedList<ToolBase>
     {
         readonly UltraToolbarsManager manager;
         readonly ToolStripItemCollection items;
@@ -126,17 +125,6 @@ namespace Infragistics.Win.UltraWinToolbars
         {
             this.manager = manager;
             this.items = items;
-        }
-
-        public ToolBase this[string key]
-        {
-            get
-            {
-                foreach (ToolBase tool in this)
-                    if (tool.Key == key)
-                        return tool;
-                return null;
-            }
         }
 
         /// <summary>Shows here the manager's tool with this key.</summary>
@@ -194,24 +182,13 @@ namespace Infragistics.Win.UltraWinToolbars
         internal MenuStrip MenuStrip { get; }
     }
 
-    public class UltraToolbarsCollection : Collection<UltraToolbar>
+    public class UltraToolbarsCollection : KeyedList<UltraToolbar>
     {
         readonly UltraToolbarsManager manager;
 
         internal UltraToolbarsCollection(UltraToolbarsManager manager)
         {
             this.manager = manager;
-        }
-
-        public UltraToolbar this[string key]
-        {
-            get
-            {
-                foreach (UltraToolbar toolbar in this)
-                    if (toolbar.Key == key)
-                        return toolbar;
-                return null;
-            }
         }
 
         public UltraToolbar AddToolbar(string key)
