@@ -189,6 +189,7 @@ namespace ParticleGenerator
                 SaveRecentProjectsList();
                 LoadRecentProjectsList();
                 particleBitmaps = null;
+                ClearOperationList();
             }
             // These run even when the dialog is cancelled, refreshing the view of the library that
             // is still open.
@@ -210,10 +211,12 @@ namespace ParticleGenerator
                     MessageBoxButtons.YesNoCancel);
 
                 // Yes saves, using Save As when the project has no filename yet. No continues
-                // without saving. Only Cancel returns false.
+                // without saving. Cancel, here or in the Save As dialog, returns false.
                 if (result == DialogResult.Yes) {
                     if (this.currentLibraryFilename == "") {
-                        this.SaveProjectAs();
+                        if (!this.SaveProjectAs()) {
+                            return false;
+                        }
                     } else {
                         this.SaveProject();
                     }
@@ -356,8 +359,10 @@ namespace ParticleGenerator
         /// <param name="filename"></param>
         private void OpenLayoutFromFile(string filename)
         {
+            FileStream fs = null;
+
             try {
-                FileStream fs = new FileStream(filename, FileMode.Open);
+                fs = new FileStream(filename, FileMode.Open);
 
                 BinaryReader br = new BinaryReader(fs);
 
@@ -384,7 +389,12 @@ namespace ParticleGenerator
                 ultraDockManager1.ControlPanes["sets"].Closed = !flags[2];
                 ultraDockManager1.ControlPanes["properties"].Closed = !flags[3];
                 ultraDockManager1.ControlPanes["testingParameters"].Closed = !flags[4];
-            } catch { }
+            } catch {
+            } finally {
+                if (fs != null) {
+                    fs.Close();
+                }
+            }
         }
 
         /// <summary>
@@ -407,7 +417,7 @@ namespace ParticleGenerator
         /// <param name="filename"></param>
         private void SaveLayoutToFile(string filename)
         {
-            FileStream fs;
+            FileStream fs = null;
             BinaryWriter bw;
             bool[] flags;
 
@@ -436,7 +446,12 @@ namespace ParticleGenerator
 
                 bw.Close();
                 fs.Close();
-            } catch (Exception) {
+            } catch (Exception ex) {
+                MessageBox.Show(ex.Message, MainForm.messages.getMessage("MsgPGEMessageBox_Title"));
+            } finally {
+                if (fs != null) {
+                    fs.Close();
+                }
             }
         }
 
@@ -506,10 +521,10 @@ namespace ParticleGenerator
                     return;
                 }
 
-                InitializeMainProject();
                 NewProjectForm frmNew = new NewProjectForm();
 
                 if (frmNew.NewProject()) {
+                    InitializeMainProject();
                     library.Name = frmNew.name_ultraTextEditor.Text;
                     library.Description = frmNew.description_ultraTextEditor.Text;
 
@@ -550,21 +565,19 @@ namespace ParticleGenerator
                         }
                     }
 
-                    // Operation history, bitmaps, grid, sets and timeline are reset only if the
-                    // user actually picks a file to save to.
-                    if (SaveProjectAs()) {
-                        ClearOperationList();
-                        MainForm.particleBitmaps = null;
-                        SetPropertyGridContent(-1);
-                        RefreshLibraryTree();
-                        this.sets_listView.Items.Clear();
-                        ResetBehaviorsTimeline();
-                    }
+                    SaveProjectAs();
+
+                    // Operation history, bitmaps, grid, sets and timeline are reset even when the
+                    // Save As is cancelled, because the library has already been replaced.
+                    ClearOperationList();
+                    MainForm.particleBitmaps = null;
+                    SetPropertyGridContent(-1);
+                    RefreshLibraryTree();
+                    this.sets_listView.Items.Clear();
+                    ResetBehaviorsTimeline();
                 }
             } else if (e.Tool.Key == "openProject_MenuVoice") {
                 OpenProject();
-                // The undo history is cleared even when the open was cancelled.
-                ClearOperationList();
             } else if (e.Tool.Key == "saveProject_MenuVoice") {
                 if (this.currentLibraryFilename == "") {
                     this.SaveProjectAs();

@@ -230,6 +230,11 @@ namespace ParticleGenerator
 
 				nodeEdited_text = library_ultraTree.SelectedNodes [0].Text;
 			}
+			else
+			{
+				// Without a single selected node no library object can be renamed.
+				e.Cancel = true;
+			}
 		}
 
 		/// <summary>
@@ -242,7 +247,7 @@ namespace ParticleGenerator
 			//Checking whether current selected object is edited.
 			bool editingCurrentSelectedObject = false;
 
-			// An empty key means the edit began without a single selected node, so there is
+			// An empty key means no edit has begun on a single selected node, so there is
 			// nothing in the library to rename.
 			if (nodeEdited_key.Length > 0)
 			{
@@ -383,9 +388,14 @@ namespace ParticleGenerator
 					return;
 				}
 
-				// Only reached after the user answered Yes; with several nodes selected no prompt
-				// is shown and the deletion is not cancelled here.
+				// Only reached after the user answered Yes.
 				e.Cancel = false;
+			}
+			else
+			{
+				// Without a single selected node no library object can be deleted, and
+				// nodeEdited_key still holds an earlier node's key.
+				e.Cancel = true;
 			}
 		}
 
@@ -677,10 +687,10 @@ namespace ParticleGenerator
                     {
                         Bitmap bitmap = new Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
                         Graphics g = Graphics.FromImage(bitmap);
-                        // Both rectangles end one pixel short, so each tile copies a (w - 1) by (h
-                        // - 1) area into a w by h bitmap; for w = 32 the source spans x from 0 to
-                        // 31 exclusive.
-                        g.DrawImage(library.ParticleBitmap, Rectangle.FromLTRB(0, 0, w - 1, h - 1), Rectangle.FromLTRB(i * w, j * h, (i + 1) * w - 1, (j + 1) * h - 1), GraphicsUnit.Pixel);
+                        // Each tile copies its whole w by h area; for w = 32 the source spans x
+                        // from i * 32 to (i + 1) * 32 exclusive.
+                        g.DrawImage(library.ParticleBitmap, Rectangle.FromLTRB(0, 0, w, h), Rectangle.FromLTRB(i * w, j * h, (i + 1) * w, (j + 1) * h), GraphicsUnit.Pixel);
+                        g.Dispose();
 
                         particleBitmaps.Add(bitmap);
                     }

@@ -666,6 +666,8 @@ namespace ParticleGenerator
 				string s;
 				int i, count;
 
+				properties_vsdPropertyGrid.ClearCategories();
+
 				// The shown set index is kept in selectedSetIndex.
 				selectedSetIndex = setIndex;
 				appearance = selectedAppearanceContainer.GetAppearance(setIndex);

@@ -675,8 +675,9 @@ namespace ParticleGenerator
 
                         // Inside means the hit point is on the same side of all three edge planes.
                         // Both sign cases are accepted so that either winding order counts. Points
-                        // exactly on an edge count as inside.
-                        if (((dx >= 0) && (da >= 0) && (db >= 0)) || ((dx <= 0) && (da <= 0) && (db <= 0)))
+                        // exactly on an edge count as inside. A hit behind the camera (t < 0) does
+                        // not count.
+                        if ((t >= 0) && (((dx >= 0) && (da >= 0) && (db >= 0)) || ((dx <= 0) && (da <= 0) && (db <= 0))))
                         {
                             if (first)
                             {

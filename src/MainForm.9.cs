@@ -542,9 +542,9 @@ namespace ParticleGenerator
 
 		private void exportItem_Click(object sender, System.EventArgs e)
 		{
-			// Export handles exactly one selected node. With no selection or several, the click
-			// does nothing.
-			if(this.library_ultraTree.SelectedNodes.Count==1)
+			// Export handles exactly one selected node below the root. With no selection, several
+			// or the root, the click does nothing.
+			if(this.library_ultraTree.SelectedNodes.Count==1 && this.library_ultraTree.SelectedNodes[0].Parent!=null)
 			{
 				SaveFileDialog sfd=new SaveFileDialog();
 				sfd.Filter="Particle Generator Item (*.pgi)|*.pgi";

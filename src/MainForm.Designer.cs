@@ -654,21 +654,21 @@ namespace ParticleGenerator
 
                 for (i = 0; i < count - 1; i++)
                 {
-                    int min = -1;
+                    int min = i;
 
                     for (j = i + 1; j < count; j++)
                     {
-                        if (indices[j] < indices[i])
+                        if (indices[j] < indices[min])
                         {
                             min = j;
                         }
                     }
 
-                    if (min != -1)
+                    if (min != i)
                     {
                         int temp = indices[i];
-                        indices[i] = indices[j];
-                        indices[j] = temp;
+                        indices[i] = indices[min];
+                        indices[min] = temp;
                     }
                 }
 
@@ -701,21 +701,21 @@ namespace ParticleGenerator
 
                 for (i = 0; i < count - 1; i++)
                 {
-                    int min = -1;
+                    int min = i;
 
                     for (j = i + 1; j < count; j++)
                     {
-                        if (indices[j] < indices[i])
+                        if (indices[j] < indices[min])
                         {
                             min = j;
                         }
                     }
 
-                    if (min != -1)
+                    if (min != i)
                     {
                         int temp = indices[i];
-                        indices[i] = indices[j];
-                        indices[j] = temp;
+                        indices[i] = indices[min];
+                        indices[min] = temp;
                     }
                 }
 

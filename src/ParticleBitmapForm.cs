@@ -340,10 +340,13 @@ namespace ParticleGenerator
 			
 			if (needsBuffer)
 			{
-				// The buffer is rebuilt only when the picture box size changes, and it takes the
-				// source image's pixel format. Graphics.FromImage throws for indexed pixel
-				// formats.
-				buffer = new Bitmap(bitmap_pictureBox.Width, bitmap_pictureBox.Height, image.PixelFormat);
+				// The buffer is rebuilt only when the picture box size changes. It has the default
+				// 32-bit format, because Graphics.FromImage throws for indexed pixel formats.
+				if (buffer != null)
+				{
+					buffer.Dispose();
+				}
+				buffer = new Bitmap(bitmap_pictureBox.Width, bitmap_pictureBox.Height);
 			}
 			
 			// Draws the whole particle bitmap stretched to the picture box, so tile positions are
@@ -385,8 +388,9 @@ namespace ParticleGenerator
 				// The far edge is taken from the next index rather than by adding a tile width.
 				// This makes the frame land exactly on the grid lines even when the size does not
 				// divide evenly.
-				int Ms = (su + 1) * buffer.Width / MainForm.library.TilingU;
-				int Mt = (sv + 1) * buffer.Height / MainForm.library.TilingV;
+				// The last column and row keep their far edge inside the buffer.
+				int Ms = Math.Min((su + 1) * buffer.Width / MainForm.library.TilingU, buffer.Width - 1);
+				int Mt = Math.Min((sv + 1) * buffer.Height / MainForm.library.TilingV, buffer.Height - 1);
 				
 				graphics.DrawLine(selectedBitmapIDPen, ms, mt, Ms, mt);
 				graphics.DrawLine(selectedBitmapIDPen, Ms, mt, Ms, Mt);
@@ -394,6 +398,10 @@ namespace ParticleGenerator
 				graphics.DrawLine(selectedBitmapIDPen, ms, Mt, ms, mt);
 			}
 			
+			graphics.Dispose();
+			gridPen.Dispose();
+			selectedBitmapIDPen.Dispose();
+
 			//update picturebox
 			bitmap_pictureBox.BackgroundImage = (System.Drawing.Image) buffer;
 			bitmap_pictureBox.Refresh();
@@ -600,10 +608,23 @@ namespace ParticleGenerator
 			dlgOpen.Filter = "BMP files (*.bmp)|*.bmp|JPEG files (*.jpg,*.jpeg)|*.jpg;*.jpeg|PCX files (*.pcx)|*.pcx|PNG files (*.png)|*.png";
 			if (dlgOpen.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
-				// FromFile returns an Image, and the cast throws if the file does not decode to a
-				// Bitmap. A file that cannot be loaded throws out of this handler, and the library
-				// bitmap is left unchanged.
-				Bitmap newBitmap = (Bitmap) System.Drawing.Image.FromFile(dlgOpen.FileName, true);
+				// The image is copied into a 32-bit bitmap, so indexed images can be written
+				// below. A file that cannot be loaded is reported, and the library bitmap is left
+				// unchanged.
+				Bitmap newBitmap;
+				try
+				{
+					using (System.Drawing.Image image = System.Drawing.Image.FromFile(dlgOpen.FileName, true))
+					{
+						newBitmap = new Bitmap(image);
+					}
+				}
+				catch (System.Exception)
+				{
+					dlgOpen.Dispose();
+					MessageBox.Show(MainForm.messages.getMessage("MsgPGEMessageBox_BitmapNotLoaded"), MainForm.messages.getMessage("MsgPGEMessageBox_Title"));
+					return;
+				}
 				
 				//convert to grayscale
 				{
@@ -641,6 +662,7 @@ namespace ParticleGenerator
 				//refresh buffer
 				this.RefreshPictureBox();
 			}
+			dlgOpen.Dispose();
 		}
 		
 		//gridWidth_ultraTextEditor_KeyDown()

@@ -37,10 +37,16 @@ namespace ParticleGenerator.Tests
         }
 
         [Fact]
-        public void NewProjectCancelledAtTheBehaviorsQuestionAddsNone()
+        public void NewProjectCancelledAtTheNameKeepsTheLibraryAndAtTheBehaviorsQuestionAddsNone()
         {
             using (App app = new App())
             {
+                // Cancel at the name keeps the open library.
+                MainForm.library.CreateSpray("old");
+                app.Answer(f => App.Click(f, "Cancel"));
+                app.Menu("newProject_MenuVoice");
+                Assert.Equal(1, MainForm.library.SprayCount);
+
                 app.Answer(
                     f => { ((NewProjectForm)f).name_ultraTextEditor.Text = "Plain"; App.Click(f, "Create"); },
                     f => App.Click(f, "Yes"),
@@ -49,6 +55,7 @@ namespace ParticleGenerator.Tests
                 app.Menu("newProject_MenuVoice");
 
                 Assert.Equal("Plain", MainForm.library.Name);
+                Assert.Equal("Plain", app.Get<UltraTree>("library_ultraTree").Nodes["libraryName"].Text);
                 Assert.Equal(0, MainForm.library.BehaviorCount);
                 Assert.Equal("", app.Get<string>("currentLibraryFilename"));
             }
@@ -82,10 +89,16 @@ namespace ParticleGenerator.Tests
             using (App app = new App())
             {
                 string path = app.File("a.lib");
-                app.Set("currentLibraryFilename", path);
                 MainForm.library.CreateSpray("s");
                 MainForm.projectModified = true;
 
+                // A Yes whose Save As is cancelled keeps the never saved project.
+                app.Answer(f => App.Click(f, "Yes"), f => App.Click(f, "Cancel"));
+                app.Menu("closeProject_MenuVoice");
+                Assert.Equal(1, MainForm.library.SprayCount);
+                Assert.True(MainForm.projectModified);
+
+                app.Set("currentLibraryFilename", path);
                 app.Answer(f => App.Click(f, "Cancel"));
                 app.Menu("closeProject_MenuVoice");
                 Assert.Equal(1, MainForm.library.SprayCount);

@@ -230,12 +230,15 @@ namespace ParticleGenerator.Tests
         }
 
         [Fact]
-        public void ExportWithoutASelectedNodeWritesNothing()
+        public void ExportWithoutASelectedNodeOrOnTheRootWritesNothing()
         {
             using (App app = new App())
             {
                 Fill(app);
                 Assert.Null(Tree(app).SelectedNode);
+                Click(app, "exportItem_menuItem");
+                Tree(app).SelectedNode = ((TreeView)Tree(app)).Nodes[0];
+                app.Answer(f => App.FileName(f, app.File("root.pgi")));
                 Click(app, "exportItem_menuItem");
                 Assert.Empty(Directory.GetFiles(app.Dir, "*.pgi"));
             }

@@ -294,8 +294,18 @@ namespace ParticleGenerator.Tests
 				Drag(app, 0, 40, 0, 40);
 				Assert.Equal(1, mesh.GetPolygonCount());
 				Assert.Equal(new[] { 0, 1, 2 }, mesh.GetPolygon(0).VertexIDs);
+				// A triangle behind the camera on the line of the click is not picked.
+				for (int i = 0; i < 3; i++)
+				{
+					ParticleVertex v = mesh.CreateVertex();
+					v.X = i == 1 ? 5 : -5;
+					v.Y = i == 2 ? 5 : -5;
+					v.Z = -10;
+				}
+				mesh.CreatePolygon().VertexIDs = new[] { 4, 5, 6 };
 				Button(app, "selectPolygon");
 				Drag(app, 13, 13, 13, 13);
+				Assert.Equal(new[] { 0 }, app.Get<int[]>("selectedPolygon"));
 				Assert.True(Drawn(app, 0xFFFF00).Contains(box.Width / 2 + 20, box.Height / 2 - 20));
 			}
 		}
@@ -392,13 +402,30 @@ namespace ParticleGenerator.Tests
 		}
 
 		[Fact]
-		public void ParticleBitmapDialogMendsBadEntriesAndIgnoresAClickOffTheTiles()
+		public void ParticleBitmapDialogMendsBadEntriesAndFilesAndIgnoresAClickOffTheTiles()
 		{
 			using (App app = new App())
 			{
 				MainForm.library.ParticleBitmap = new Bitmap(64, 32);
 				using (ParticleBitmapForm form = new ParticleBitmapForm())
 				{
+					// An indexed image is grayed; a file the loader cannot read is reported and changes nothing.
+					string bmp = app.File("p.bmp"), pcx = app.File("p.pcx");
+					using (Bitmap image = new Bitmap(64, 32, System.Drawing.Imaging.PixelFormat.Format8bppIndexed))
+					{
+						System.Drawing.Imaging.ColorPalette palette = image.Palette;
+						palette.Entries[0] = Color.FromArgb(200, 100, 50);
+						image.Palette = palette;
+						image.Save(bmp, System.Drawing.Imaging.ImageFormat.Bmp);
+					}
+					System.IO.File.WriteAllBytes(pcx, new byte[] { 10, 5, 1, 8, 0, 0, 0, 0, 3, 0, 3, 0 });
+					MethodInfo browse = form.GetType().GetMethod("browse_ultraButton_Click", Private);
+					app.Answer(f => App.FileName(f, bmp), f => App.FileName(f, pcx), f => App.Click(f, "OK"));
+					browse.Invoke(form, new object[] { null, EventArgs.Empty });
+					Bitmap gray = MainForm.library.ParticleBitmap;
+					Assert.Equal(Color.FromArgb(124, 124, 124), gray.GetPixel(0, 0));
+					browse.Invoke(form, new object[] { null, EventArgs.Empty });
+					Assert.Same(gray, MainForm.library.ParticleBitmap);
 					Enter(form, "gridWidth", "abc");
 					Enter(form, "gridHeight", "40");
 					Assert.Equal("1", Field<TextBox>(form, "gridWidth_ultraTextEditor").Text);

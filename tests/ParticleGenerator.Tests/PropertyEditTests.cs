@@ -259,6 +259,9 @@ namespace ParticleGenerator.Tests
                 SelectSet(app, 0);
                 Edit(app, "Color Index", 3);
                 Edit(app, "Color Index", 5);
+                // A cancelled Open keeps the undo history.
+                app.Answer(f => App.Click(f, "No"), f => App.Click(f, "Cancel"));
+                app.Menu("openProject_MenuVoice");
                 app.Menu("undo_MenuVoice");
                 Assert.Equal(3, Set("A", 0).ColorIndex);
                 app.Menu("undo_MenuVoice");
