@@ -78,7 +78,7 @@ namespace ParticleGenerator.Tests
         {
             SDLocalization.IconSet icons = new SDLocalization.IconSet();
             icons.CurrentIconSet = "ParticleGenerator";
-            string[] names = NamesInSources("getBitmap", "MainForm.2.cs");
+            string[] names = NamesInSources("getBitmap", "MainForm.Initialization.cs");
             Assert.Equal(16, names.Length);
             foreach (string name in names)
                 using (Bitmap bitmap = icons.getBitmap(name))
