@@ -165,7 +165,7 @@ namespace ParticleGenerator
 									
 									float newOffset = differenceX * offsetX + differenceY * offsetY;
 							
-									cue.get_Modifiers(5).WriteFloat( 0, cue.get_Modifiers(5).ReadFloat(0) + newOffset / 10.0f);
+									cue.Modifiers[5].WriteFloat( 0, cue.Modifiers[5].ReadFloat(0) + newOffset / 10.0f);
 									
 									ShowCues();
 									
@@ -188,7 +188,7 @@ namespace ParticleGenerator
 									
 									float newOffset = differenceX * offsetX + differenceY * offsetY;
 							
-									cue.get_Modifiers(5).WriteFloat( 4, cue.get_Modifiers(5).ReadFloat(4) + newOffset / 10.0f);
+									cue.Modifiers[5].WriteFloat( 4, cue.Modifiers[5].ReadFloat(4) + newOffset / 10.0f);
 									
 									ShowCues();
 									
@@ -211,7 +211,7 @@ namespace ParticleGenerator
 									
 									float newOffset = differenceX * offsetX + differenceY * offsetY;
 							
-									cue.get_Modifiers(5).WriteFloat( 8, cue.get_Modifiers(5).ReadFloat(8) + newOffset / 10.0f);
+									cue.Modifiers[5].WriteFloat( 8, cue.Modifiers[5].ReadFloat(8) + newOffset / 10.0f);
 									
 									ShowCues();
 									

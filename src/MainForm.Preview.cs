@@ -225,7 +225,7 @@ namespace ParticleGenerator
 					color = 0xFFFF00;
 
 				// Rotation
-				modifier = cue.get_Modifiers(7);
+				modifier = cue.Modifiers[7];
 				if(modifier.mode != 0)
 				{
 					if(modifier.mode == 2)
@@ -298,7 +298,7 @@ namespace ParticleGenerator
 				}
 
 				// Translation
-				modifier = cue.get_Modifiers(5);
+				modifier = cue.Modifiers[5];
 				if(modifier.mode != 0)
 				{
 					if(modifier.mode == 2)

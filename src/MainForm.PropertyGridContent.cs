@@ -68,7 +68,7 @@ namespace ParticleGenerator
 					// Each cue holds modifiers in fixed slots 0 to 11, and each slot has its own
 					// category below. A mode of 0 means the modifier is off, and no category is
 					// added for it.
-					modifier = currentBehaviorCue.get_Modifiers(0);
+					modifier = currentBehaviorCue.Modifiers[0];
 					type = modifier.mode;
 
 					// Modes 1, 2 and 3 correspond to the direct value, increment and range entries
@@ -183,7 +183,7 @@ namespace ParticleGenerator
 						((VSDPropertyGridItemEnum)PGItemType).SelectedIndex = type - 1;
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(1);
+					modifier = currentBehaviorCue.Modifiers[1];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -210,7 +210,7 @@ namespace ParticleGenerator
 						((VSDPropertyGridItemEnum)PGItemType).SelectedIndex = type - 1;
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(2);
+					modifier = currentBehaviorCue.Modifiers[2];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -260,7 +260,7 @@ namespace ParticleGenerator
 						((VSDPropertyGridItemEnum)PGItemType).SelectedIndex = type - 1;
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(3);
+					modifier = currentBehaviorCue.Modifiers[3];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -307,7 +307,7 @@ namespace ParticleGenerator
 						((VSDPropertyGridItemEnum)PGItemType).SelectedIndex = type - 1;
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(4);
+					modifier = currentBehaviorCue.Modifiers[4];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -338,7 +338,7 @@ namespace ParticleGenerator
 						((VSDPropertyGridItemEnum)PGItemType).SelectedIndex = type - 1;
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(5);
+					modifier = currentBehaviorCue.Modifiers[5];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -419,7 +419,7 @@ namespace ParticleGenerator
 						((VSDPropertyGridItemEnum)PGItemType).SelectedIndex = type - 1;
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(6);
+					modifier = currentBehaviorCue.Modifiers[6];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -444,7 +444,7 @@ namespace ParticleGenerator
 						((VSDPropertyGridItemEnum)PGItemType).SelectedIndex = type - 1;
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(7);
+					modifier = currentBehaviorCue.Modifiers[7];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -477,7 +477,7 @@ namespace ParticleGenerator
 						((VSDPropertyGridItemEnum)PGItemType).SelectedIndex = type - 1;
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(8);
+					modifier = currentBehaviorCue.Modifiers[8];
 					type = modifier.mode;
 
 					// The advanced movement, smoke, core light and glow categories show values
@@ -503,7 +503,7 @@ namespace ParticleGenerator
 						}
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(9);
+					modifier = currentBehaviorCue.Modifiers[9];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -521,7 +521,7 @@ namespace ParticleGenerator
 						}
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(10);
+					modifier = currentBehaviorCue.Modifiers[10];
 					type = modifier.mode;
 
 					if (type > 0)
@@ -541,7 +541,7 @@ namespace ParticleGenerator
 						}
 					}
 
-					modifier = currentBehaviorCue.get_Modifiers(11);
+					modifier = currentBehaviorCue.Modifiers[11];
 					type = modifier.mode;
 
 					if (type > 0)

@@ -39,7 +39,7 @@ namespace ParticleGenerator
                         // The mode stored on the modifier is one more than the list position, so
                         // the first entry in the list is stored as 1. Example: SelectedIndex 2 is
                         // stored as mode 3.
-                        tmpBehaviorCue.get_Modifiers(0).mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
+                        tmpBehaviorCue.Modifiers[0].mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
                         // The panel is rebuilt after a mode change. The new mode may show a
                         // different set of fields, and the panel content depends on the mode just
                         // written.
@@ -52,7 +52,7 @@ namespace ParticleGenerator
                     {
                         // Same rule as the Color mode: list position plus one, then the panel is
                         // rebuilt.
-                        tmpBehaviorCue.get_Modifiers(1).mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
+                        tmpBehaviorCue.Modifiers[1].mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
                         SetPropertyGridContent(GetSelectedCueIndex());
                         projectModified = true;
                     }
@@ -61,7 +61,7 @@ namespace ParticleGenerator
                     if (e.Item.Key == "ActionSize")
                     {
                         // List position plus one is stored for the Size mode.
-                        tmpBehaviorCue.get_Modifiers(2).mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
+                        tmpBehaviorCue.Modifiers[2].mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
                         SetPropertyGridContent(GetSelectedCueIndex());
                         projectModified = true;
                     }
@@ -70,7 +70,7 @@ namespace ParticleGenerator
                     if (e.Item.Key == "ActionGravity")
                     {
                         // List position plus one is stored for the Gravity mode.
-                        tmpBehaviorCue.get_Modifiers(3).mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
+                        tmpBehaviorCue.Modifiers[3].mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
                         SetPropertyGridContent(GetSelectedCueIndex());
                         projectModified = true;
                     }
@@ -79,7 +79,7 @@ namespace ParticleGenerator
                     if (e.Item.Key == "ActionSpray")
                     {
                         // List position plus one is stored for the Spray mode.
-                        tmpBehaviorCue.get_Modifiers(4).mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
+                        tmpBehaviorCue.Modifiers[4].mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
                         SetPropertyGridContent(GetSelectedCueIndex());
                         projectModified = true;
                     }
@@ -88,7 +88,7 @@ namespace ParticleGenerator
                     if (e.Item.Key == "ActionMovement")
                     {
                         // List position plus one is stored for the Movement mode.
-                        tmpBehaviorCue.get_Modifiers(5).mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
+                        tmpBehaviorCue.Modifiers[5].mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
                         SetPropertyGridContent(GetSelectedCueIndex());
                         projectModified = true;
                     }
@@ -97,7 +97,7 @@ namespace ParticleGenerator
                     if (e.Item.Key == "ActionCueTime")
                     {
                         // List position plus one is stored for the CueTime mode.
-                        tmpBehaviorCue.get_Modifiers(6).mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
+                        tmpBehaviorCue.Modifiers[6].mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
                         SetPropertyGridContent(GetSelectedCueIndex());
                         projectModified = true;
                     }
@@ -107,7 +107,7 @@ namespace ParticleGenerator
                     {
                         // List position plus one is stored for the VectorBase mode. Modifiers 8 to
                         // 11 have no mode field in the panel and are not handled here.
-                        tmpBehaviorCue.get_Modifiers(7).mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
+                        tmpBehaviorCue.Modifiers[7].mode = ((VSDPropertyGridItemEnum)e.Item).SelectedIndex + 1;
                         SetPropertyGridContent(GetSelectedCueIndex());
                         projectModified = true;
                     }
@@ -118,36 +118,36 @@ namespace ParticleGenerator
                         // The importer fields are matched by item Key, not by caption. Red,
                         // RedIncrement and RedMin all write to slot 0, so whichever of them is
                         // shown for the current mode shares that one text slot.
-                        tmpBehaviorCue.get_Modifiers(0).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[0].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Color_Green" || e.Item.Key == "Importer_Color_GreenIncrement" || e.Item.Key == "Importer_Color_GreenMin")
                     {
                         // Green, GreenIncrement and GreenMin share text slot 1.
-                        tmpBehaviorCue.get_Modifiers(0).importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[0].importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Color_Blue" || e.Item.Key == "Importer_Color_BlueIncrement" || e.Item.Key == "Importer_Color_BlueMin")
                     {
                         // Blue, BlueIncrement and BlueMin share text slot 2.
-                        tmpBehaviorCue.get_Modifiers(0).importerString[2] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[0].importerString[2] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Color_RedMax")
                     {
                         // The Max fields take slots 3 to 5, after the three shared slots. Example:
                         // RedMax goes to slot 3 and BlueMax to slot 5.
-                        tmpBehaviorCue.get_Modifiers(0).importerString[3] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[0].importerString[3] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Color_GreenMax")
                     {
-                        tmpBehaviorCue.get_Modifiers(0).importerString[4] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[0].importerString[4] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Color_BlueMax")
                     {
-                        tmpBehaviorCue.get_Modifiers(0).importerString[5] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[0].importerString[5] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -155,7 +155,7 @@ namespace ParticleGenerator
                     if (e.Item.Key == "Importer_ColorIndex_ColorIndexIncrement")
                     {
                         // The ColorIndex modifier has a single importer text, in slot 0.
-                        tmpBehaviorCue.get_Modifiers(1).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[1].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -164,12 +164,12 @@ namespace ParticleGenerator
                     {
                         // The base, increment and min size values share slot 0, and max takes slot
                         // 1.
-                        tmpBehaviorCue.get_Modifiers(2).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[2].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Size_SizePercentageMax")
                     {
-                        tmpBehaviorCue.get_Modifiers(2).importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[2].importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -178,12 +178,12 @@ namespace ParticleGenerator
                     {
                         // The gravity factor follows the same layout as Size: slot 0 is shared and
                         // max is in slot 1.
-                        tmpBehaviorCue.get_Modifiers(3).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[3].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Gravity_GravityFactorMax")
                     {
-                        tmpBehaviorCue.get_Modifiers(3).importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[3].importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -191,7 +191,7 @@ namespace ParticleGenerator
                     if (e.Item.Key == "Importer_Spray_SprayName")
                     {
                         // The spray name is kept as importer text in slot 0 of modifier 4.
-                        tmpBehaviorCue.get_Modifiers(4).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[4].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -200,33 +200,33 @@ namespace ParticleGenerator
                     {
                         // Movement puts X, Y and Z in slots 0 to 2, whether they are the movement
                         // or the increment value. The ranges follow in slots 3 to 5.
-                        tmpBehaviorCue.get_Modifiers(5).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[5].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Movement_YMovement" || e.Item.Key == "Importer_Movement_YIncrement")
                     {
-                        tmpBehaviorCue.get_Modifiers(5).importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[5].importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Movement_ZMovement" || e.Item.Key == "Importer_Movement_ZIncrement")
                     {
-                        tmpBehaviorCue.get_Modifiers(5).importerString[2] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[5].importerString[2] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Movement_XRange")
                     {
                         // The X, Y and Z ranges take slots 3, 4 and 5.
-                        tmpBehaviorCue.get_Modifiers(5).importerString[3] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[5].importerString[3] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Movement_YRange")
                     {
-                        tmpBehaviorCue.get_Modifiers(5).importerString[4] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[5].importerString[4] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_Movement_ZRange")
                     {
-                        tmpBehaviorCue.get_Modifiers(5).importerString[5] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[5].importerString[5] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -234,7 +234,7 @@ namespace ParticleGenerator
                     if (e.Item.Key == "Importer_CueTime_DurationPercentageIncrement")
                     {
                         // Only the increment field of CueTime has an importer slot.
-                        tmpBehaviorCue.get_Modifiers(6).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[6].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -242,12 +242,12 @@ namespace ParticleGenerator
                     if (e.Item.Key == "Importer_VectorBase_PanRotation")
                     {
                         // Pan goes to slot 0 and tilt to slot 1.
-                        tmpBehaviorCue.get_Modifiers(7).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[7].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_VectorBase_TiltRotation")
                     {
-                        tmpBehaviorCue.get_Modifiers(7).importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[7].importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -255,12 +255,12 @@ namespace ParticleGenerator
                     if (e.Item.Key == "Importer_AdvancedMovement_Drag")
                     {
                         // Drag goes to slot 0 and fade to slot 1 of modifier 8.
-                        tmpBehaviorCue.get_Modifiers(8).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[8].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
                     if (e.Item.Key == "Importer_AdvancedMovement_Fade")
                     {
-                        tmpBehaviorCue.get_Modifiers(8).importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[8].importerString[1] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -268,21 +268,21 @@ namespace ParticleGenerator
                     if (e.Item.Key == "Importer_Smoke_Smoke")
                     {
                         // Modifiers 9 to 11 each have one importer text, in slot 0.
-                        tmpBehaviorCue.get_Modifiers(9).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[9].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
                     // CoreLight modifier.
                     if (e.Item.Key == "Importer_CoreLight_LightFactor")
                     {
-                        tmpBehaviorCue.get_Modifiers(10).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[10].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
                     // Glow modifier.
                     if (e.Item.Key == "Importer_Glow_GlowFactor")
                     {
-                        tmpBehaviorCue.get_Modifiers(11).importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
+                        tmpBehaviorCue.Modifiers[11].importerString[0] = ((VSDPropertyGridItemString)e.Item).Value;
                         projectModified = true;
                     }
 
@@ -292,64 +292,64 @@ namespace ParticleGenerator
                         // WriteInteger takes an offset, and consecutive fields sit 4 apart. Red,
                         // green and blue are at 0, 4 and 8. The alternate fields for other modes
                         // reuse these same offsets.
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_Green"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_Blue"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(8, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(8, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_RedIncrement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_GreenIncrement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_BlueIncrement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(8, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(8, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_RedMin"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_GreenMin"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_BlueMin"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(8, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(8, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_RedMax"))
                     {
                         // The Max values follow the three shared fields at offsets 12, 16 and 20.
                         // Example: GreenMax is at 4 × 4 = 16.
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(12, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(12, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_GreenMax"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(16, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(16, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorModifier_BlueMax"))
                     {
-                        tmpBehaviorCue.get_Modifiers(0).WriteInteger(20, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[0].WriteInteger(20, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
@@ -357,7 +357,7 @@ namespace ParticleGenerator
                     if (e.Item.Caption == messages.getMessage("TxtPGEColorIndexModifier_ColorIndexIncrement"))
                     {
                         // The ColorIndex increment is the single value at offset 0.
-                        tmpBehaviorCue.get_Modifiers(1).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[1].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
@@ -365,23 +365,23 @@ namespace ParticleGenerator
                     if (e.Item.Caption == messages.getMessage("TxtPGESizeModifier_SizePercentage"))
                     {
                         // The base, increment and min size share offset 0, and max is at offset 4.
-                        tmpBehaviorCue.get_Modifiers(2).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[2].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGESizeModifier_SizePercentageIncrement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(2).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[2].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGESizeModifier_SizePercentageMin"))
                     {
-                        tmpBehaviorCue.get_Modifiers(2).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[2].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGESizeModifier_SizePercentageMax"))
                     {
                         // Size max is at offset 4, just after the shared field.
-                        tmpBehaviorCue.get_Modifiers(2).WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[2].WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
@@ -390,22 +390,22 @@ namespace ParticleGenerator
                     {
                         // Gravity uses the same layout as Size: the shared value at 0 and max at
                         // 4.
-                        tmpBehaviorCue.get_Modifiers(3).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[3].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEGravityModifier_GravityFactorIncrement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(3).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[3].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEGravityModifier_GravityFactorMin"))
                     {
-                        tmpBehaviorCue.get_Modifiers(3).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[3].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEGravityModifier_GravityFactorMax"))
                     {
-                        tmpBehaviorCue.get_Modifiers(3).WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[3].WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
@@ -414,7 +414,7 @@ namespace ParticleGenerator
                     {
                         // The spray is stored by the name picked from the list, not by its
                         // position in the list.
-                        tmpBehaviorCue.get_Modifiers(4).WriteString(0, ((VSDPropertyGridItemEnum)e.Item).GetSelectedEnum());
+                        tmpBehaviorCue.Modifiers[4].WriteString(0, ((VSDPropertyGridItemEnum)e.Item).GetSelectedEnum());
                         projectModified = true;
                     }
 
@@ -424,38 +424,38 @@ namespace ParticleGenerator
                         // Movement values are floats at offsets 0, 4 and 8 for X, Y and Z.
                         // ShowCues runs after each movement change, which none of the other
                         // modifier edits do.
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(0, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(0, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEMovementModifier_YMovement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(4, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(4, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEMovementModifier_ZMovement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(8, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(8, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
                     // Each increment field reuses the offset of the matching movement axis.
                     if (e.Item.Caption == messages.getMessage("TxtPGEMovementModifier_XIncrement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(0, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(0, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEMovementModifier_YIncrement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(4, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(4, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEMovementModifier_ZIncrement"))
                     {
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(8, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(8, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
@@ -463,19 +463,19 @@ namespace ParticleGenerator
                     {
                         // The X, Y and Z ranges sit at offsets 12, 16 and 20, after the three axis
                         // values.
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(12, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(12, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEMovementModifier_YRange"))
                     {
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(16, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(16, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEMovementModifier_ZRange"))
                     {
-                        tmpBehaviorCue.get_Modifiers(5).WriteFloat(20, ((VSDPropertyGridItemFloat)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[5].WriteFloat(20, ((VSDPropertyGridItemFloat)e.Item).Value);
                         projectModified = true;
                         ShowCues();
                     }
@@ -484,7 +484,7 @@ namespace ParticleGenerator
                     if (e.Item.Caption == messages.getMessage("TxtPGECueTimeModifier_DurationPercentageIncrement"))
                     {
                         // The CueTime duration increment is the single value at offset 0.
-                        tmpBehaviorCue.get_Modifiers(6).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[6].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
@@ -492,12 +492,12 @@ namespace ParticleGenerator
                     if (e.Item.Caption == messages.getMessage("TxtPGEVectorBaseModifier_PanRotation"))
                     {
                         // Pan is at offset 0 and tilt at offset 4.
-                        tmpBehaviorCue.get_Modifiers(7).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[7].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEVectorBaseModifier_TiltRotation"))
                     {
-                        tmpBehaviorCue.get_Modifiers(7).WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[7].WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
@@ -505,12 +505,12 @@ namespace ParticleGenerator
                     if (e.Item.Caption == messages.getMessage("TxtPGEAdvancedMovementModifier_Drag"))
                     {
                         // Drag is at offset 0 and fade at offset 4 of modifier 8.
-                        tmpBehaviorCue.get_Modifiers(8).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[8].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                     if (e.Item.Caption == messages.getMessage("TxtPGEAdvancedMovementModifier_Fade"))
                     {
-                        tmpBehaviorCue.get_Modifiers(8).WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[8].WriteInteger(4, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
@@ -518,21 +518,21 @@ namespace ParticleGenerator
                     if (e.Item.Caption == messages.getMessage("TxtPGESmokeModifier_Smoke"))
                     {
                         // Smoke, CoreLight and Glow each hold one integer at offset 0.
-                        tmpBehaviorCue.get_Modifiers(9).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[9].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
                     // CoreLight modifier.
                     if (e.Item.Caption == messages.getMessage("TxtPGECoreLightModifier_Caption"))
                     {
-                        tmpBehaviorCue.get_Modifiers(10).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[10].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
 
                     // Glow modifier.
                     if (e.Item.Caption == messages.getMessage("TxtPGEGlowModifier_Caption"))
                     {
-                        tmpBehaviorCue.get_Modifiers(11).WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
+                        tmpBehaviorCue.Modifiers[11].WriteInteger(0, ((VSDPropertyGridItemInteger)e.Item).Value);
                         projectModified = true;
                     }
                 }

@@ -52,11 +52,6 @@ namespace VSDSupport.Particles
 		public int Time;
 		public BehaviorModifier[] Modifiers = NewModifiers();
 
-		public BehaviorModifier get_Modifiers(int index)
-		{
-			return Modifiers[index];
-		}
-
 		private static BehaviorModifier[] NewModifiers()
 		{
 			BehaviorModifier[] modifiers = new BehaviorModifier[12];

@@ -81,8 +81,8 @@ namespace ParticleGenerator.Tests
                 Assert.Equal(7, ((SprayDataNode)loaded.get_Spray("spray").NodeList.Nodes[0]).Quantity.Max);
                 BehaviorCue cue = (BehaviorCue)loaded.get_Behavior(0).Cues[0];
                 Assert.Equal(12, cue.Time);
-                Assert.Equal(1, cue.get_Modifiers(5).mode);
-                Assert.Equal(1.25f, cue.get_Modifiers(5).ReadFloat(4));
+                Assert.Equal(1, cue.Modifiers[5].mode);
+                Assert.Equal(1.25f, cue.Modifiers[5].ReadFloat(4));
                 Assert.Equal(2, loaded.get_PolygonContainer("mesh").GetPolygon(0).get_VertexID(2));
                 Assert.Equal(2f, loaded.get_PolygonContainer("mesh").GetVertex(2).X);
                 Assert.Equal(50f, loaded.get_AppearanceContainer("appearance").GetAppearance(0).SizePercentual);
