@@ -573,7 +573,7 @@ namespace ParticleGenerator
 				dataNode.DeltaAngle.Max	= 0.0f;
 
 				dataNode.DirectionX	= 0.0f;
-				dataNode.DirectionY	= (float)(-1.0f);
+				dataNode.DirectionY	= -1.0f;
 				dataNode.DirectionZ	= 0.0f;
 		
 				dataNode.Duration.Min	= 1000;
@@ -791,7 +791,7 @@ namespace ParticleGenerator
 		        
 		        for ( i = 0; i < count; i++ )
 		        {
-					node = (VSDSupport.Particles.SprayDataNode)selectedSpray.NodeList.Nodes[sets_listView.SelectedIndices[i]];
+					node = selectedSpray.NodeList.Nodes[sets_listView.SelectedIndices[i]];
 					tempNode = node.Duplicate();
 					
 					bool change = true;
@@ -803,7 +803,7 @@ namespace ParticleGenerator
 					
 						for ( j = 0; j < selectedSpray.NodeList.Nodes.Count; j++ )
 						{
-							if (((VSDSupport.Particles.SprayDataNode)selectedSpray.NodeList.Nodes[j]).Name == tempNode.Name)
+							if (selectedSpray.NodeList.Nodes[j].Name == tempNode.Name)
 							{
 								change = true;
 								break;
@@ -835,7 +835,7 @@ namespace ParticleGenerator
 		        if (e.Label != null && e.Label.Length > 0)
 		        {
 			        string name = e.Label;
-			        ((VSDSupport.Particles.SprayDataNode)selectedSpray.NodeList.Nodes[e.Item]).Name = name;
+			        selectedSpray.NodeList.Nodes[e.Item].Name = name;
 			        
 			        projectModified = true;
 			    }

@@ -44,7 +44,7 @@ namespace ParticleGenerator
 
 			if (library_ultraTree.SelectedNodes.Count == 1)
 			{
-				string nodeType = ((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key;
+				string nodeType = library_ultraTree.SelectedNodes [0].Key;
 
 				// Only keys with one of these five prefixes stand for library objects; category
 				// nodes such as "sprays" or the root "libraryName" cannot be deleted.
@@ -112,7 +112,7 @@ namespace ParticleGenerator
 
 			if (library_ultraTree.SelectedNodes.Count == 1)
 			{
-				string nodeType = ((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key;
+				string nodeType = library_ultraTree.SelectedNodes [0].Key;
 
 				if (nodeType.StartsWith("spray_") ||
 					nodeType.StartsWith("behavior_") ||
@@ -216,7 +216,7 @@ namespace ParticleGenerator
 			{
 				// Key and text are stored before editing, because AfterLabelEdit needs the
 				// object's index and old name once the node text has already changed.
-				nodeEdited_key = ((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key;
+				nodeEdited_key = library_ultraTree.SelectedNodes [0].Key;
 
 				if (!nodeEdited_key.StartsWith("spray_") &&
 					!nodeEdited_key.StartsWith("behavior_") &&
@@ -271,7 +271,7 @@ namespace ParticleGenerator
 						// The selection is re-read through the selected node's key rather than the
 						// edited key, so it picks up the renamed object only while the edited node
 						// is still the selected one.
-						selectedSpray = library.get_Spray(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key.Substring(6)));
+						selectedSpray = library.get_Spray(General.ToInt32(library_ultraTree.SelectedNodes [0].Key.Substring(6)));
 						selectedSprayName = selectedSpray.Name;
 
 						ShowSelectedSprayProperties();
@@ -297,7 +297,7 @@ namespace ParticleGenerator
 
 					if (editingCurrentSelectedObject)
 					{
-						selectedPolygonContainer = library.get_PolygonContainer(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key.Substring(5)));
+						selectedPolygonContainer = library.get_PolygonContainer(General.ToInt32(library_ultraTree.SelectedNodes [0].Key.Substring(5)));
 						selectedPolygonContainerName = selectedPolygonContainer.Name;
 
 						ShowSelectedPolygonContainerProperties();
@@ -316,7 +316,7 @@ namespace ParticleGenerator
 
 					if (editingCurrentSelectedObject)
 					{
-						selectedAppearanceContainer = library.get_AppearanceContainer(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key.Substring(11)));
+						selectedAppearanceContainer = library.get_AppearanceContainer(General.ToInt32(library_ultraTree.SelectedNodes [0].Key.Substring(11)));
 						selectedAppearanceContainerName = selectedAppearanceContainer.Name;
 
 						ShowSelectedAppearanceContainerProperties();
@@ -335,7 +335,7 @@ namespace ParticleGenerator
 
 					if (editingCurrentSelectedObject)
 					{
-						selectedParticle = library.get_Particle(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key.Substring(9)));
+						selectedParticle = library.get_Particle(General.ToInt32(library_ultraTree.SelectedNodes [0].Key.Substring(9)));
 						selectedParticleName = selectedParticle.Name;
 
 						ShowSelectedParticleProperties();
@@ -361,7 +361,7 @@ namespace ParticleGenerator
 
 			if (library_ultraTree.SelectedNodes.Count == 1)
 			{
-				nodeEdited_key = ((Infragistics.Shared.KeyedSubObjectBase) library_ultraTree.SelectedNodes [0]).Key;
+				nodeEdited_key = library_ultraTree.SelectedNodes [0].Key;
 
 				// As with the Delete menu item, category nodes and the root cannot be deleted.
 				if (!nodeEdited_key.StartsWith("spray_") &&
@@ -470,9 +470,9 @@ namespace ParticleGenerator
 
             if (library_ultraTree.SelectedNodes.Count == 1)
             {
-                if (((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.StartsWith("spray_"))
+                if (library_ultraTree.SelectedNodes[0].Key.StartsWith("spray_"))
                 {
-                    selectedSpray = library.get_Spray(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.Substring(6)));
+                    selectedSpray = library.get_Spray(General.ToInt32(library_ultraTree.SelectedNodes[0].Key.Substring(6)));
                     selectedSprayName = selectedSpray.Name;
 
                     ShowSelectedSprayProperties();
@@ -482,9 +482,9 @@ namespace ParticleGenerator
                     // cues; every other kind removes it.
                     properties_vsdPropertyGrid.ContextMenu = null;
                 }
-                if (((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.StartsWith("particle_"))
+                if (library_ultraTree.SelectedNodes[0].Key.StartsWith("particle_"))
                 {
-                    selectedParticle = library.get_Particle(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.Substring(9)));
+                    selectedParticle = library.get_Particle(General.ToInt32(library_ultraTree.SelectedNodes[0].Key.Substring(9)));
                     selectedParticleName = selectedParticle.Name;
 
                     ShowSelectedParticleProperties();
@@ -492,9 +492,9 @@ namespace ParticleGenerator
 
                     properties_vsdPropertyGrid.ContextMenu = null;
                 }
-                if (((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.StartsWith("appearance_"))
+                if (library_ultraTree.SelectedNodes[0].Key.StartsWith("appearance_"))
                 {
-                    selectedAppearanceContainer = library.get_AppearanceContainer(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.Substring(11)));
+                    selectedAppearanceContainer = library.get_AppearanceContainer(General.ToInt32(library_ultraTree.SelectedNodes[0].Key.Substring(11)));
                     selectedAppearanceContainerName = selectedAppearanceContainer.Name;
 
                     ShowSelectedAppearanceContainerProperties();
@@ -502,9 +502,9 @@ namespace ParticleGenerator
 
                     properties_vsdPropertyGrid.ContextMenu = null;
                 }
-                if (((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.StartsWith("mesh_"))
+                if (library_ultraTree.SelectedNodes[0].Key.StartsWith("mesh_"))
                 {
-                    selectedPolygonContainer = library.get_PolygonContainer(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.Substring(5)));
+                    selectedPolygonContainer = library.get_PolygonContainer(General.ToInt32(library_ultraTree.SelectedNodes[0].Key.Substring(5)));
                     selectedPolygonContainerName = selectedPolygonContainer.Name;
 
                     ShowSelectedPolygonContainerProperties();
@@ -512,9 +512,9 @@ namespace ParticleGenerator
 
                     properties_vsdPropertyGrid.ContextMenu = null;
                 }
-                if (((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.StartsWith("behavior_"))
+                if (library_ultraTree.SelectedNodes[0].Key.StartsWith("behavior_"))
                 {
-                    selectedBehavior = library.get_Behavior(General.ToInt32(((Infragistics.Shared.KeyedSubObjectBase)library_ultraTree.SelectedNodes[0]).Key.Substring(9)));
+                    selectedBehavior = library.get_Behavior(General.ToInt32(library_ultraTree.SelectedNodes[0].Key.Substring(9)));
                     selectedBehaviorName = selectedBehavior.Name;
 
                     ShowSelectedBehaviorProperties();

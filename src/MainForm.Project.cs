@@ -298,25 +298,25 @@ namespace ParticleGenerator
             if (obj != null) {
                 // The replaced object takes obj's place in the list, so that redo (or undo) can bring it back.
                 operationList[operationList.IndexOf(obj)] = (object)selectedSpray ?? (object)selectedAppearanceContainer ?? (object)selectedParticle ?? selectedPolygonContainer;
-                if ((object)selectedSpray != null) {
+                if (selectedSpray != null) {
                     library.DeleteSpray(selectedSpray.Name);
                     selectedSpray = (Spray)obj;
                     library.AddSpray(selectedSpray);
                     ShowSelectedSprayProperties();
                 }
-                if ((object)selectedAppearanceContainer != null) {
+                if (selectedAppearanceContainer != null) {
                     library.DeleteAppearanceContainer(selectedAppearanceContainer.Name);
                     selectedAppearanceContainer = (ParticleAppearanceContainer)obj;
                     library.AddParticleAppearanceContainer(selectedAppearanceContainer);
                     ShowSelectedAppearanceContainerProperties();
                 }
-                if ((object)selectedParticle != null) {
+                if (selectedParticle != null) {
                     library.DeleteParticle(selectedParticle.Name);
                     selectedParticle = (Particle)obj;
                     library.AddParticle(selectedParticle);
                     ShowSelectedParticleProperties();
                 }
-                if ((object)selectedPolygonContainer != null) {
+                if (selectedPolygonContainer != null) {
                     library.DeletePolygonContainer(selectedPolygonContainer.Name);
                     selectedPolygonContainer = (PolygonContainer)obj;
                     library.AddPolygonContainer(selectedPolygonContainer);

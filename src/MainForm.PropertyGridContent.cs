@@ -565,8 +565,7 @@ namespace ParticleGenerator
 				properties_vsdPropertyGrid.RefreshCategories();
 			}
 
-			// Only the first entry of selectedVertex is shown. Its double coordinates are narrowed
-			// to float for the float grid items.
+			// Only the first entry of selectedVertex is shown.
 			if (selectedPolygonContainer != null)
 			{
 				properties_vsdPropertyGrid.ClearCategories();
@@ -577,13 +576,13 @@ namespace ParticleGenerator
 				vertexCategory = properties_vsdPropertyGrid.AddCategory(messages.getMessage("TxtPGEPolygonContainerForm_VertexCoordinates"), "", "");
 
 				vertexItemType = vertexCategory.AddItem(messages.getMessage("TxtPGEPolygonContainerForm_XCoordinate"), "", "", VSDPropertyGridItemType.VPG_Float);
-				((VSDPropertyGridItemFloat)vertexItemType).Value = (float)selectedPolygonContainer.GetVertex(selectedVertex[0]).X;
+				((VSDPropertyGridItemFloat)vertexItemType).Value = selectedPolygonContainer.GetVertex(selectedVertex[0]).X;
 
 				vertexItemType = vertexCategory.AddItem(messages.getMessage("TxtPGEPolygonContainerForm_YCoordinate"), "", "", VSDPropertyGridItemType.VPG_Float);
-				((VSDPropertyGridItemFloat)vertexItemType).Value = (float)selectedPolygonContainer.GetVertex(selectedVertex[0]).Y;
+				((VSDPropertyGridItemFloat)vertexItemType).Value = selectedPolygonContainer.GetVertex(selectedVertex[0]).Y;
 
 				vertexItemType = vertexCategory.AddItem(messages.getMessage("TxtPGEPolygonContainerForm_ZCoordinate"), "", "", VSDPropertyGridItemType.VPG_Float);
-				((VSDPropertyGridItemFloat)vertexItemType).Value = (float)selectedPolygonContainer.GetVertex(selectedVertex[0]).Z;
+				((VSDPropertyGridItemFloat)vertexItemType).Value = selectedPolygonContainer.GetVertex(selectedVertex[0]).Z;
 			}
 
 			if (selectedParticle != null)
@@ -710,7 +709,7 @@ namespace ParticleGenerator
 				selectedSetIndex = setIndex;
 
 				// setIndex must be a valid index into the spray's node list.
-				SprayDataNode sprayNode = (SprayDataNode)selectedSpray.NodeList.Nodes[setIndex];
+				SprayDataNode sprayNode = selectedSpray.NodeList.Nodes[setIndex];
 
 				VSDPropertyGridItemCategory categorySetAppearance;
 				VSDPropertyGridItem itemTypeSetAppearance;

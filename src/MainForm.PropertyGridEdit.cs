@@ -686,7 +686,7 @@ namespace ParticleGenerator
                 {
                     // The selected set is taken by position from the spray's node list, so
                     // selectedSetIndex must stay within that list.
-                    SprayDataNode tmpSet = (SprayDataNode)selectedSpray.NodeList.Nodes[selectedSetIndex];
+                    SprayDataNode tmpSet = selectedSpray.NodeList.Nodes[selectedSetIndex];
 
                     // Bitmap
                     if (e.Item.Caption == messages.getMessage("TxtPGEAppearanceForm_Bitmap"))

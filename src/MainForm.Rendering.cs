@@ -27,7 +27,7 @@ namespace ParticleGenerator
                 // Only the first eight items of the colour category are read, so that category
                 // must hold at least eight colour items in palette order. The mask drops the alpha
                 // byte: an ARGB of 0xFF336699 becomes 0x336699.
-                int color = ((VSDPropertyGridItemColor)((VSDPropertyGridItemCategory)testingParameters_vsdPropertyGrid.GetCategory(messages.getMessage("TxtPGEMainForm_ColorString"))).GetItem(i)).Value.ToArgb() & 0xffffff;
+                int color = ((VSDPropertyGridItemColor)testingParameters_vsdPropertyGrid.GetCategory(messages.getMessage("TxtPGEMainForm_ColorString")).GetItem(i)).Value.ToArgb() & 0xffffff;
                 // Splits the 24-bit value into red, green and blue bytes. For example, 0x336699
                 // gives 51, 102 and 153 for palette slot i.
                 particleExecuter.SetColor(i, (color>>16) & 0xff, (color>>8) & 0xff, color & 0xff);
@@ -66,13 +66,13 @@ namespace ParticleGenerator
         {
             // All three values come from the standard parameters category. They are looked up by
             // their localized display names, so they depend on the current message table.
-            VSDPropertyGridItemInteger intItem = (VSDPropertyGridItemInteger)((VSDPropertyGridItemCategory)testingParameters_vsdPropertyGrid.GetCategory(messages.getMessage("TxtPGEMainForm_StandardParameters"))).GetItem(messages.getMessage("TxtPGEMainForm_Height"));
+            VSDPropertyGridItemInteger intItem = (VSDPropertyGridItemInteger)testingParameters_vsdPropertyGrid.GetCategory(messages.getMessage("TxtPGEMainForm_StandardParameters")).GetItem(messages.getMessage("TxtPGEMainForm_Height"));
             particleExecuter.SetTestingHeight(intItem.Value);
 
-            intItem = (VSDPropertyGridItemInteger)((VSDPropertyGridItemCategory)testingParameters_vsdPropertyGrid.GetCategory(messages.getMessage("TxtPGEMainForm_StandardParameters"))).GetItem(messages.getMessage("TxtPGEMainForm_TailLength"));
+            intItem = (VSDPropertyGridItemInteger)testingParameters_vsdPropertyGrid.GetCategory(messages.getMessage("TxtPGEMainForm_StandardParameters")).GetItem(messages.getMessage("TxtPGEMainForm_TailLength"));
             particleExecuter.SetTestingTailLength(intItem.Value);
 
-            intItem = (VSDPropertyGridItemInteger)((VSDPropertyGridItemCategory)testingParameters_vsdPropertyGrid.GetCategory(messages.getMessage("TxtPGEMainForm_StandardParameters"))).GetItem(messages.getMessage("TxtPGEMainForm_Duration"));
+            intItem = (VSDPropertyGridItemInteger)testingParameters_vsdPropertyGrid.GetCategory(messages.getMessage("TxtPGEMainForm_StandardParameters")).GetItem(messages.getMessage("TxtPGEMainForm_Duration"));
             particleExecuter.SetTestingDuration(intItem.Value);
         }
 
@@ -261,7 +261,7 @@ namespace ParticleGenerator
                 found = false;
                 for (i = 0; i < count; i++)
                 {
-                    if (((SprayDataNode)selectedSpray.NodeList.Nodes[i]).Name == "noname" + Convert.ToString(counter))
+                    if (selectedSpray.NodeList.Nodes[i].Name == "noname" + Convert.ToString(counter))
                     {
                         found = true;
                         counter++;

@@ -351,8 +351,8 @@ namespace ParticleGenerator
 			
 			// Draws the whole particle bitmap stretched to the picture box, so tile positions are
 			// in picture-box pixels, not source-image pixels.
-			Graphics graphics = System.Drawing.Graphics.FromImage((System.Drawing.Image) buffer);
-			graphics.DrawImage((System.Drawing.Image) image, 0, 0, bitmap_pictureBox.Width, bitmap_pictureBox.Height);
+			Graphics graphics = System.Drawing.Graphics.FromImage(buffer);
+			graphics.DrawImage(image, 0, 0, bitmap_pictureBox.Width, bitmap_pictureBox.Height);
 			
 			//draw grid
 			Pen gridPen = new Pen(System.Drawing.Color.FromArgb(0, 0, 255));
@@ -403,7 +403,7 @@ namespace ParticleGenerator
 			selectedBitmapIDPen.Dispose();
 
 			//update picturebox
-			bitmap_pictureBox.BackgroundImage = (System.Drawing.Image) buffer;
+			bitmap_pictureBox.BackgroundImage = buffer;
 			bitmap_pictureBox.Refresh();
 		}
 		
