@@ -182,13 +182,13 @@ namespace ParticleGenerator
             this.testingParameters_vsdPropertyGrid.ClearCategories();
             category = this.testingParameters_vsdPropertyGrid.AddCategory(messages.getMessage("TxtPGEMainForm_StandardParameters"), "", "");
             // Standard parameters are given their default values in order: height 100, tail length
-            // 50, and duration 0x7d0, which is 2000.
+            // 50, and duration 2000.
             item = category.AddItem(messages.getMessage("TxtPGEMainForm_Height"), "", "", VSDComponents.VSDPropertyGridItemType.VPG_Integer);
             ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 100;
             item = category.AddItem(messages.getMessage("TxtPGEMainForm_TailLength"), "", "", VSDComponents.VSDPropertyGridItemType.VPG_Integer);
             ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 50;
             item = category.AddItem(messages.getMessage("TxtPGEMainForm_Duration"), "", "", VSDComponents.VSDPropertyGridItemType.VPG_Integer);
-            ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 0x7d0;
+            ((VSDComponents.VSDPropertyGridItemInteger) item).Value = 2000;
             category = this.testingParameters_vsdPropertyGrid.AddCategory(messages.getMessage("TxtPGEMainForm_ColorString"), "", "");
             // Only colours 0 to 3 are given an explicit white. Colours 4 to 7 keep whatever
             // default the grid item provides.
@@ -278,9 +278,9 @@ namespace ParticleGenerator
         {
             if (this.operationPos > 0)
             {
-                object obj2 = this.operationList[this.operationPos - 1];
+                object operation = this.operationList[this.operationPos - 1];
                 this.operationPos--;
-                return obj2;
+                return operation;
             }
             return null;
         }
@@ -293,9 +293,9 @@ namespace ParticleGenerator
         {
             if (this.operationPos < this.operationList.Count)
             {
-                object obj2 = this.operationList[this.operationPos];
+                object operation = this.operationList[this.operationPos];
                 this.operationPos++;
-                return obj2;
+                return operation;
             }
             return null;
         }

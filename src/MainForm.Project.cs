@@ -374,7 +374,7 @@ namespace ParticleGenerator
 
                 for (int i = 0; i < numFlags; i++) {
                     // Any value other than 1 reads as false, so the pane is closed.
-                    flags[i] = (br.ReadInt32() == 1 ? true : false);
+                    flags[i] = br.ReadInt32() == 1;
                 }
                 ultraToolbarsManager1.LoadFromBinary(fs);
                 ultraDockManager1.LoadFromBinary(fs);
@@ -436,7 +436,7 @@ namespace ParticleGenerator
                 bw = new BinaryWriter(fs);
 
                 bw.Write(numFlags);
-                for (int i = 0; i < 5; i++) {
+                for (int i = 0; i < numFlags; i++) {
                     bw.Write(flags[i] ? 1 : 0);
                 }
                 // The toolbar binary must come before the dock binary, because OpenLayoutFromFile
