@@ -517,7 +517,7 @@ namespace ParticleGenerator
 		}
 
 
-		private void menuItem1_Click(object sender, System.EventArgs e)
+		private void import3DS_menuItem_Click(object sender, System.EventArgs e)
 		{
 			if(this.currentLibraryFilename!="")
 			{
@@ -534,9 +534,9 @@ namespace ParticleGenerator
 				MainForm.library.ImportItem(ofd.FileName);
 				// Expanded states of the tree nodes are captured before the refresh and restored
 				// after it. This keeps the user's open branches from collapsing on import.
-				bool[] result=this.SaveLibraryTreeNodesState();
+				bool[] nodesExpanded=this.SaveLibraryTreeNodesState();
 				this.RefreshLibraryTree();
-				this.RestoreLibraryTreeNodesState(result);
+				this.RestoreLibraryTreeNodesState(nodesExpanded);
 			}
 		}
 
@@ -581,7 +581,7 @@ namespace ParticleGenerator
 			}
 		}
 
-		private void addAdvancedMovementModifier_menuItem(object sender, System.EventArgs e)
+		private void addAdvancedMovementModifier_menuItem_Click(object sender, System.EventArgs e)
 		{
 			VSDSupport.Particles.BehaviorCue pgCue=GetSelectedCue();
 
@@ -593,7 +593,7 @@ namespace ParticleGenerator
 			}
 		}
 
-		private void addSmokeModifier_menuItem(object sender, System.EventArgs e)
+		private void addSmokeModifier_menuItem_Click(object sender, System.EventArgs e)
 		{
 			VSDSupport.Particles.BehaviorCue pgCue=GetSelectedCue();
 
@@ -605,7 +605,7 @@ namespace ParticleGenerator
 			}
 		}
 
-		private void deleteAdvancedMovementModifier_menuItem(object sender, System.EventArgs e)
+		private void deleteAdvancedMovementModifier_menuItem_Click(object sender, System.EventArgs e)
 		{
 			VSDSupport.Particles.BehaviorCue pgCue=GetSelectedCue();
 
@@ -616,7 +616,7 @@ namespace ParticleGenerator
 			}
 		}
 
-		private void deleteSmokeModifier_menuItem(object sender, System.EventArgs e)
+		private void deleteSmokeModifier_menuItem_Click(object sender, System.EventArgs e)
 		{
 			VSDSupport.Particles.BehaviorCue pgCue=GetSelectedCue();
 

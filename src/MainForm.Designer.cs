@@ -1254,7 +1254,7 @@ namespace ParticleGenerator
 			this.exportItem_menuItem.Text = "Export item...";
 			this.exportItem_menuItem.Click += new System.EventHandler(this.exportItem_Click);
 			this.import3DS_menuItem.Text = "Import 3DS...";
-			this.import3DS_menuItem.Click += new System.EventHandler(this.menuItem1_Click);
+			this.import3DS_menuItem.Click += new System.EventHandler(this.import3DS_menuItem_Click);
 			//
 			// library_ultraTree
 			//
@@ -1363,14 +1363,14 @@ namespace ParticleGenerator
 				this.addColorModifier_menuItem, this.addColorIndexModifier_menuItem, this.addSizeModifier_menuItem, this.addGravityModifier_menuItem,
 				this.addSprayModifier_menuItem, this.addMovementModifier_menuItem, this.addCueTimeModifier_menuItem, this.addVectorBaseModifier_menuItem,
 				this.addCoreLightModifier_menuItem, this.addGlowModifier_menuItem,
-				new System.Windows.Forms.MenuItem("Advanced movement", new System.EventHandler(this.addAdvancedMovementModifier_menuItem)),
-				new System.Windows.Forms.MenuItem("Smoke", new System.EventHandler(this.addSmokeModifier_menuItem))});
+				new System.Windows.Forms.MenuItem("Advanced movement", new System.EventHandler(this.addAdvancedMovementModifier_menuItem_Click)),
+				new System.Windows.Forms.MenuItem("Smoke", new System.EventHandler(this.addSmokeModifier_menuItem_Click))});
 			this.deleteModifier_menuItem.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 				this.deleteColorModifier_menuItem, this.deleteColorIndexModifier_menuItem, this.deleteSizeModifier_menuItem, this.deleteGravityModifier_menuItem,
 				this.deleteSprayModifier_menuItem, this.deleteMovementModifier_menuItem, this.deleteCueTimeModifier_menuItem, this.deleteVectorBaseModifier_menuItem,
 				this.deleteCoreLightModifier_menuItem, this.deleteGlowModifier_menuItem,
-				new System.Windows.Forms.MenuItem("Advanced movement", new System.EventHandler(this.deleteAdvancedMovementModifier_menuItem)),
-				new System.Windows.Forms.MenuItem("Smoke", new System.EventHandler(this.deleteSmokeModifier_menuItem))});
+				new System.Windows.Forms.MenuItem("Advanced movement", new System.EventHandler(this.deleteAdvancedMovementModifier_menuItem_Click)),
+				new System.Windows.Forms.MenuItem("Smoke", new System.EventHandler(this.deleteSmokeModifier_menuItem_Click))});
 			this.addColorModifier_menuItem.Click += new System.EventHandler(this.addColorModifier_menuItem_Click);
 			this.addColorIndexModifier_menuItem.Click += new System.EventHandler(this.addColorIndexModifier_menuItem_Click);
 			this.addSizeModifier_menuItem.Click += new System.EventHandler(this.addSizeModifier_menuItem_Click);

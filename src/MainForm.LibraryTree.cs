@@ -627,8 +627,8 @@ namespace ParticleGenerator
                 for (int j = 0; j < selectedBehavior.Cues.Count; j++)
                 {
                     VSDPart.BehaviorCue cue = (VSDPart.BehaviorCue)selectedBehavior.Cues[j];
-                    VSDComponents.TimelineCue b = new VSDComponents.TimelineCue(cue.Time, cue);
-                    behaviors_timeline.AddCue(b);
+                    VSDComponents.TimelineCue timelineCue = new VSDComponents.TimelineCue(cue.Time, cue);
+                    behaviors_timeline.AddCue(timelineCue);
                 }
 
                 // The timeline is repainted once after all cues are added rather than once per

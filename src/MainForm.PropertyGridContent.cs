@@ -591,38 +591,38 @@ namespace ParticleGenerator
 
 				VSDPropertyGridItemCategory particleCategory;
 				VSDPropertyGridItem particleItemType;
-				int i, test;
+				int i, match;
 
 				particleCategory = properties_vsdPropertyGrid.AddCategory(messages.getMessage("TxtPGEParticleForm_Settings"), "", "");
 
-				// test stays -1 when no library spray has the particle's spray name, including
+				// match stays -1 when no library spray has the particle's spray name, including
 				// when the library has no sprays at all.
-				test = -1;
+				match = -1;
 				for (i = 0; i < library.SprayCount; i++)
 				{
 					if (library.get_Spray(i).Name == selectedParticle.SprayName)
 					{
-						test = i;
+						match = i;
 						break;
 					}
 				}
 				// "(none)" is always entry 0 of the enum, so library entry i appears at index i +
-				// 1. SelectedIndex = test + 1 therefore maps a missing name to "(none)" and, for
+				// 1. SelectedIndex = match + 1 therefore maps a missing name to "(none)" and, for
 				// example, a match at index 2 to entry 3.
 				particleItemType = particleCategory.AddItem(messages.getMessage("TxtPGEParticleForm_SprayName"), "", "", VSDPropertyGridItemType.VPG_Enum);
 				((VSDPropertyGridItemEnum)particleItemType).Add("(none)", "");
 				for (i = 0; i < library.SprayCount; i++)
 					((VSDPropertyGridItemEnum)particleItemType).Add(library.get_Spray(i).Name, "");
 
-				((VSDPropertyGridItemEnum)particleItemType).SelectedIndex = test + 1;
+				((VSDPropertyGridItemEnum)particleItemType).SelectedIndex = match + 1;
 
 				// The same lookup and "(none)" offset are applied to appearance container names.
-				test = -1;
+				match = -1;
 				for (i = 0; i < library.AppearanceContainerCount; i++)
 				{
 					if (library.get_AppearanceContainer(i).Name == selectedParticle.AppearanceContainerName)
 					{
-						test = i;
+						match = i;
 						break;
 					}
 				}
@@ -631,16 +631,16 @@ namespace ParticleGenerator
 				for (i = 0; i < library.AppearanceContainerCount; i++)
 					((VSDPropertyGridItemEnum)particleItemType).Add(library.get_AppearanceContainer(i).Name, "");
 
-				((VSDPropertyGridItemEnum)particleItemType).SelectedIndex = test + 1;
+				((VSDPropertyGridItemEnum)particleItemType).SelectedIndex = match + 1;
 
 				// The same lookup and "(none)" offset are applied to mesh (polygon container)
 				// names.
-				test = -1;
+				match = -1;
 				for (i = 0; i < library.PolygonContainerCount; i++)
 				{
 					if (library.get_PolygonContainer(i).Name == selectedParticle.PolygonContainerName)
 					{
-						test = i;
+						match = i;
 						break;
 					}
 				}
@@ -649,7 +649,7 @@ namespace ParticleGenerator
 				for (i = 0; i < library.PolygonContainerCount; i++)
 					((VSDPropertyGridItemEnum)particleItemType).Add(library.get_PolygonContainer(i).Name, "");
 
-				((VSDPropertyGridItemEnum)particleItemType).SelectedIndex = test + 1;
+				((VSDPropertyGridItemEnum)particleItemType).SelectedIndex = match + 1;
 
 				particleItemType = particleCategory.AddItem(messages.getMessage("TxtPGEParticleForm_MeshResizeFactor"), "", "", VSDPropertyGridItemType.VPG_Float);
 				((VSDPropertyGridItemFloat)particleItemType).Value = selectedParticle.PolygonContainerResizeFactor;

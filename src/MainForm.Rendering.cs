@@ -457,8 +457,8 @@ namespace ParticleGenerator
         private void ShowGrid()
         {
             // The grid is 21 by 21 cells of 20 units on the plane y = 0. The cell corners start at
-            // -200 and the last cell reaches 220. The outer loop variable is used as the X offset.
-            for (int yc = -200; yc <= 200; yc = yc + 20)
+            // -200 and the last cell reaches 220.
+            for (int xc = -200; xc <= 200; xc = xc + 20)
                 for (int zc = -200; zc <= 200; zc = zc + 20)
                 {
                     // The corners of one cell are visited in order, and (i + 1) & 3 wraps corner 3
@@ -468,11 +468,11 @@ namespace ParticleGenerator
 
                     for (int i = 0; i < 4; i++)
                     {
-                        float x1 = xs[i] + yc;
+                        float x1 = xs[i] + xc;
                         float y1 = 0;
                         float z1 = zs[i] + zc;
 
-                        float x2 = xs[(i + 1) & 0x3] + yc;
+                        float x2 = xs[(i + 1) & 0x3] + xc;
                         float y2 = 0;
                         float z2 = zs[(i + 1) & 0x3] + zc;
 

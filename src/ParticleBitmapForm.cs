@@ -50,8 +50,8 @@ namespace ParticleGenerator
 
         private Infragistics.Win.UltraWinEditors.UltraTextEditor smokeResizeFactor_ultraTextEditor;
         private Infragistics.Win.UltraWinEditors.UltraTextEditor smokeBitmapID_ultraTextEditor;
-        private Infragistics.Win.Misc.UltraLabel ultraLabel1;
-        private Infragistics.Win.Misc.UltraLabel ultraLabel2;
+        private Infragistics.Win.Misc.UltraLabel smokeResizeFactor_ultraLabel;
+        private Infragistics.Win.Misc.UltraLabel smokeBitmapID_ultraLabel;
         private int selectedBitmapID;
 
 
@@ -106,8 +106,8 @@ namespace ParticleGenerator
 			this.resizingFactor_ultraTextEditor = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
 			this.smokeResizeFactor_ultraTextEditor = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
 			this.smokeBitmapID_ultraTextEditor = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
-			this.ultraLabel1 = new Infragistics.Win.Misc.UltraLabel();
-			this.ultraLabel2 = new Infragistics.Win.Misc.UltraLabel();
+			this.smokeResizeFactor_ultraLabel = new Infragistics.Win.Misc.UltraLabel();
+			this.smokeBitmapID_ultraLabel = new Infragistics.Win.Misc.UltraLabel();
 			((System.ComponentModel.ISupportInitialize)(this.bitmap_pictureBox)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.gridWidth_ultraTextEditor)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.gridHeight_ultraTextEditor)).BeginInit();
@@ -249,23 +249,23 @@ namespace ParticleGenerator
 			this.smokeBitmapID_ultraTextEditor.KeyDown += new System.Windows.Forms.KeyEventHandler(this.smokeBitmapID_ultraTextEditor_KeyDown);
 			this.smokeBitmapID_ultraTextEditor.AfterExitEditMode += new System.EventHandler(this.smokeBitmapID_ultraTextEditor_AfterExitEditMode);
 			// 
-			// ultraLabel1
+			// smokeResizeFactor_ultraLabel
 			// 
-			this.ultraLabel1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-			this.ultraLabel1.Location = new System.Drawing.Point(363, 199);
-			this.ultraLabel1.Name = "ultraLabel1";
-			this.ultraLabel1.Size = new System.Drawing.Size(144, 16);
-			this.ultraLabel1.TabIndex = 12;
-			this.ultraLabel1.Text = "Resizing Factor:";
+			this.smokeResizeFactor_ultraLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.smokeResizeFactor_ultraLabel.Location = new System.Drawing.Point(363, 199);
+			this.smokeResizeFactor_ultraLabel.Name = "smokeResizeFactor_ultraLabel";
+			this.smokeResizeFactor_ultraLabel.Size = new System.Drawing.Size(144, 16);
+			this.smokeResizeFactor_ultraLabel.TabIndex = 12;
+			this.smokeResizeFactor_ultraLabel.Text = "Resizing Factor:";
 			// 
-			// ultraLabel2
+			// smokeBitmapID_ultraLabel
 			// 
-			this.ultraLabel2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-			this.ultraLabel2.Location = new System.Drawing.Point(363, 175);
-			this.ultraLabel2.Name = "ultraLabel2";
-			this.ultraLabel2.Size = new System.Drawing.Size(144, 16);
-			this.ultraLabel2.TabIndex = 11;
-			this.ultraLabel2.Text = "Smoke Bitmap ID:";
+			this.smokeBitmapID_ultraLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this.smokeBitmapID_ultraLabel.Location = new System.Drawing.Point(363, 175);
+			this.smokeBitmapID_ultraLabel.Name = "smokeBitmapID_ultraLabel";
+			this.smokeBitmapID_ultraLabel.Size = new System.Drawing.Size(144, 16);
+			this.smokeBitmapID_ultraLabel.TabIndex = 11;
+			this.smokeBitmapID_ultraLabel.Text = "Smoke Bitmap ID:";
 			// 
 			// ParticleBitmapForm
 			// 
@@ -273,8 +273,8 @@ namespace ParticleGenerator
 			this.ClientSize = new System.Drawing.Size(557, 353);
 			this.Controls.Add(this.smokeResizeFactor_ultraTextEditor);
 			this.Controls.Add(this.smokeBitmapID_ultraTextEditor);
-			this.Controls.Add(this.ultraLabel1);
-			this.Controls.Add(this.ultraLabel2);
+			this.Controls.Add(this.smokeResizeFactor_ultraLabel);
+			this.Controls.Add(this.smokeBitmapID_ultraLabel);
 			this.Controls.Add(this.resizingFactor_ultraTextEditor);
 			this.Controls.Add(this.selectedBitmapID_ultraTextEditor);
 			this.Controls.Add(this.gridHeight_ultraTextEditor);
