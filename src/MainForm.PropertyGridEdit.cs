@@ -25,8 +25,6 @@ namespace ParticleGenerator
             // particle, appearance or spray is also selected.
             if (selectedBehavior != null)
             {
-                // BC: Behavior.
-
                 BehaviorCue tmpBehaviorCue = GetSelectedCue();
 
                 // With a step selected the panel shows its effect settings; with none selected it
@@ -556,8 +554,6 @@ namespace ParticleGenerator
             }
             else if (selectedPolygonContainer != null)
             {
-                // PC: Vertex.
-
                 if (selectedVertex != null && selectedVertex.Length == 1)
                 {
                     // Coordinates are only edited when exactly one vertex is selected. With
@@ -587,7 +583,6 @@ namespace ParticleGenerator
                 // Every particle edit first copies the whole particle for undo, then applies the
                 // change.
                 int tmpIndex = -1;
-                // PE: ComboBox.
 
                 // Change Spray.
                 if (e.Item.Caption == messages.getMessage("TxtPGEParticleForm_SprayName"))
@@ -654,7 +649,6 @@ namespace ParticleGenerator
             }
             else if (selectedAppearanceContainer != null)
             {
-                // AC: Appearance.
                 if (selectedSetIndex != -1)
                 {
                     // Bitmap
@@ -681,7 +675,6 @@ namespace ParticleGenerator
             }
             else if (selectedSpray != null)
             {
-                // SC: Spray.
                 if (selectedSetIndex != -1)
                 {
                     // The selected set is taken by position from the spray's node list, so

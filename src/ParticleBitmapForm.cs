@@ -306,7 +306,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Initialize messages for the language.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  InitializeMessages()
 		{
 			bitmapSelected_ultraLabel.Text = MainForm.messages.getMessage("TxtPGEParticleBitmapForm_BitmapSelected");
@@ -411,7 +410,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Initialize the form with the current context.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  InitializeComponentValues()
 		{
 			gridWidth_ultraTextEditor.Text = Convert.ToString(MainForm.library.TilingU);
@@ -433,7 +431,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when the form is resized.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  ParticleBitmapForm_Resize(object sender, EventArgs e)
 		{
 			RefreshPictureBox();
@@ -443,7 +440,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when the mouse is clicked over the bitmap picturebox.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  bitmap_pictureBox_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			bitmap_pictureBox.Focus();
@@ -571,7 +567,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when the grid width text field is exited.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  gridWidth_ultraTextEditor_AfterExitEditMode(object sender, System.EventArgs e)
 		{
 			ValidateGridWidth();
@@ -581,7 +576,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when the grid height text field is exited.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  gridHeight_ultraTextEditor_AfterExitEditMode(object sender, System.EventArgs e)
 		{
 			ValidateGridHeight();
@@ -591,7 +585,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when the resizing factor text field is exited.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  resizingFactor_ultraTextEditor_AfterExitEditMode(object sender, System.EventArgs e)
 		{
 			ValidateResizingFactor();
@@ -601,7 +594,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when the browse button is clicked.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  browse_ultraButton_Click(object sender, System.EventArgs e)
 		{
 			System.Windows.Forms.OpenFileDialog dlgOpen = new System.Windows.Forms.OpenFileDialog();
@@ -669,7 +661,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when a key is pressed in the grid width text field.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  gridWidth_ultraTextEditor_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
 			// Pressing Enter applies the value straight away, without waiting for the editor to
@@ -684,7 +675,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when a key is pressed in the grid height text field.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  gridHeight_ultraTextEditor_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
 			if (e.KeyCode == System.Windows.Forms.Keys.Enter || e.KeyCode == Keys.Return)
@@ -697,7 +687,6 @@ namespace ParticleGenerator
 		//
 		// @event
 		// @description Event handler for when a key is pressed in the resizing factor text field.
-		//UPGRADE_INFO 1009: This method is now private
 		private void  resizingFactor_ultraTextEditor_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
 			if (e.KeyCode == System.Windows.Forms.Keys.Enter || e.KeyCode == Keys.Return)
