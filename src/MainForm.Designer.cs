@@ -834,8 +834,7 @@ namespace ParticleGenerator
 		
 		        if (e.Label != null && e.Label.Length > 0)
 		        {
-			        string name = e.Label;
-			        selectedSpray.NodeList.Nodes[e.Item].Name = name;
+			        selectedSpray.NodeList.Nodes[e.Item].Name = e.Label;
 			        
 			        projectModified = true;
 			    }
@@ -847,8 +846,7 @@ namespace ParticleGenerator
 		
 		        if (e.Label != null && e.Label.Length > 0)
 		        {
-			        string name = e.Label;
-	                selectedAppearanceContainer.GetAppearance(e.Item).Name = name;
+	                selectedAppearanceContainer.GetAppearance(e.Item).Name = e.Label;
 	                
 	                projectModified = true;
 			    }
